@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Dalsatix
+{
+    public class GargoylePathNode : MonoBehaviour
+    {
+        [HideInInspector] public bool Occupied;
+    }
+}
