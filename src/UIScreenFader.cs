@@ -24,7 +24,7 @@ namespace Dalsatix
         {
             this.StartCoroutine(this.fadeInCoroutine(secs, onComplete));
         }
-        public void FadeJump(float secs, System.Action onFadedOut, System.Action onComplete)
+        public void FadeJump(float secs, System.Action onFadedOut, System.Action onComplete = null)
         {
             this.StartCoroutine(this.fadeJumpCoroutine(secs, onFadedOut, onComplete));
         }
