@@ -18,6 +18,13 @@ namespace Dalsatix.Start
 			Engine.SetLayerName(11, "GargoylePathNode");
 			Engine.RegisterScene("TitleScene", TitleScene);
 			Engine.RegisterScene("CountdownScene", CountdownScene);
+			Engine.RegisterScene("EntranceScene", Stage1Scenes.EntranceScene);
+			Engine.RegisterScene("Stage1Scene", Stage1Scenes.Stage1Scene);
+			Engine.RegisterScene("GameOverScene", Stage1Scenes.GameOverScene);
+			Engine.RegisterScene("Stage2Scene", Stage2Scenes.Stage2Scene);
+			Engine.RegisterScene("Stage3Scene", Stage2Scenes.Stage3Scene);
+			Engine.RegisterScene("EndingScene", EndingScenes.EndingScene);
+			StageKit.RegisterEffects();
 		}
 
 		public static void TitleScene()
