@@ -136,7 +136,7 @@ namespace Dalsatix.Start
 			return hands;
 		}
 
-		private static GameObject character(string name)
+		public static GameObject character(string name)
 		{
 			GameObject go = Obj(name);
 			Renderer(Obj("View", go.transform), name + "_mat");
