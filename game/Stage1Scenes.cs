@@ -1,8 +1,10 @@
 /*
  * The entrance, stage 1 and game-over scenes, built as their scene files would hold them. The
- * player stands at the origin facing +z; the characters run in from behind.
+ * player stands at the origin facing +z; the characters run in from behind, and the statues of
+ * stage 1 come from ahead and the sides.
  */
 using UnityEngine;
+using UnityEngine.UI;
 using static Dalsatix.Start.Build;
 using static Dalsatix.Start.StageKit;
 
@@ -121,7 +123,7 @@ namespace Dalsatix.Start
 			Obj("CameraRig", null, 0, 1.7f, 0).AddComponent<CameraManager>();
 			GameObject canvas = Canvas("UIGameOver");
 			UIScreenFader fader = Scenes.fader(canvas.transform);
-			fader.GetComponent<UnityEngine.UI.Image>().enabled = false;
+			fader.GetComponent<Image>().enabled = false;
 			Add<UIGameOver>(canvas, "ScreenFader", fader, "Blinker", Blinker(canvas.transform), "Reticle", Reticle(canvas.transform));
 			GameOver gameOver = Obj("GameOver").AddComponent<GameOver>();
 			Set(gameOver, "RetryTrigger", Trigger("RetryTrigger", -2, 1.7f, 5, gameOver.Retry),

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine: an Animator that plays a controller described as states. A state
-// is entered when its trigger is set, or from the default state while its bool holds (and left when
-// it no longer does); it lasts its length or loops, sends its animation events to the components of
-// the animator's object, gives its StateMachineBehaviours (one set per animator) enter and exit
-// calls, and is followed by its next state (or the default one).
+// is entered when its trigger is set (again if it is the current one), or from the default state
+// while its bool holds (and left when it no longer does); it lasts its length or loops, sends its
+// animation events to the components of the animator's object, gives its StateMachineBehaviours
+// (one set per animator) enter and exit calls, and is followed by its next state (or the default).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,7 +105,7 @@ namespace UnityEngine {
 			RuntimeAnimatorController c = runtimeAnimatorController;
 			if (c == null || !enabled) return;
 			if (current == null) enter(state(null));
-			AnimatorState triggered = c.States.FirstOrDefault(s => s != current && s.Trigger != null && triggers.Contains(StringToHash(s.Trigger)));
+			AnimatorState triggered = c.States.FirstOrDefault(s => s.Trigger != null && triggers.Contains(StringToHash(s.Trigger)));
 			if (triggered != null) {
 				triggers.Remove(StringToHash(triggered.Trigger));
 				enter(triggered);
