@@ -37,11 +37,9 @@ namespace Dalsatix.Start
 		{
 			Stage(GameManager.Stage.Stage1);
 			Stage1Runner runner = Obj("Stage1Runner").AddComponent<Stage1Runner>();
+			Entry(runner);
 			GameObject staff = Obj("FloatingStaff", null, 0, 1.2f, 2.5f);
 			Renderer(Obj("StaffPivot", staff.transform), "staff_mat");
-			Door entranceDoor = Door("EntranceDoor", 0, -8);
-			entranceDoor.Left.localRotation = Quaternion.Euler(0, -80, 0);
-			entranceDoor.Right.localRotation = Quaternion.Euler(0, 80, 0);
 
 			GameObject prefab = Engine.Asset(statue);
 			StatueSpawnPoint front = spawnPoint("StatueSpawnFront", prefab, 5, 11, 3, 7);
@@ -49,15 +47,10 @@ namespace Dalsatix.Start
 			StatueSpawnPoint right = spawnPoint("StatueSpawnRight", prefab, 7, 7, 4, 5);
 			Set(runner, "StartTrigger", Trigger("StartTrigger", 0, 3, 4, runner.StartGameplaySegment),
 				"waves", new[] { wave(spawn(front, 0)), wave(spawn(left, 0), spawn(right, 2)), wave(spawn(right, 0), spawn(left, 1)) },
-				"IntroCameraAnchor", Anchor("IntroCameraAnchor", -3, 1.7f, -5),
-				"GameplayCameraAnchor", Obj("GameplayCameraAnchor").AddComponent<GameplayCameraAnchorLock>().transform,
 				"OutroCameraAnchor", Anchor("OutroCameraAnchor", 0, 1.7f, 5),
-				"IntroCharacterAnchor", Anchor("IntroCharacterAnchor", 0, 0, -7),
-				"IntroCharacterPath", Path("IntroCharacterPath", 0, -3, 0, 1.5f),
 				"OutroCharacterAnchor", Anchor("OutroCharacterAnchor", 0, 0, 8),
 				"OutroCharacterPath", Path("OutroCharacterPath", 0, 12, 0, 17),
-				"FPTarsierAnchor", Anchor("FPTarsierAnchor", 1, 0, 1.5f, 200),
-				"EntranceDoor", entranceDoor, "NextStageDoor", Door("NextStageDoor", 0, 14),
+				"EntranceDoor", OpenDoor("EntranceDoor", 0, -8), "NextStageDoor", Door("NextStageDoor", 0, 14),
 				"FloatingStaff", staff.AddComponent<FloatingStaff>());
 		}
 

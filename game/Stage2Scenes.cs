@@ -20,6 +20,7 @@ namespace Dalsatix.Start
 		{
 			Stage(GameManager.Stage.Stage2);
 			Stage2Runner runner = Obj("Stage2Runner").AddComponent<Stage2Runner>();
+			Entry(runner);
 			gargoyle("GargoyleLeft", -5, 4, 13);
 			gargoyle("GargoyleCentre", 0, 4, 15);
 			gargoyle("GargoyleRight", 5, 4, 13);
@@ -28,23 +29,10 @@ namespace Dalsatix.Start
 				Add<GargoylePathNode>(Collider(Obj("GargoylePathNode", null, nodes[i], 2.5f, nodes[i + 1]), "GargoylePathNode", 0.5f).gameObject);
 			}
 			Set(runner, "StartTrigger", Trigger("StartTrigger", -2.5f, 0.8f, 3, runner.StartGameplaySegment),
-				"IntroCameraAnchor", Anchor("IntroCameraAnchor", -3, 1.7f, -5),
-				"GameplayCameraAnchor", Obj("GameplayCameraAnchor").AddComponent<GameplayCameraAnchorLock>().transform,
 				"OutroCameraAnchor", Anchor("OutroCameraAnchor", 0, 1.7f, 5),
-				"IntroCharacterAnchor", Anchor("IntroCharacterAnchor", 0, 0, -7),
-				"IntroCharacterPath", Path("IntroCharacterPath", 0, -3, 0, 1.5f),
 				"OutroCharacterAnchor", Anchor("OutroCharacterAnchor", 0, 0, 8),
 				"OutroCharacterPath", Path("OutroCharacterPath", 0, 14, 0, 19),
-				"FPTarsierAnchor", Anchor("FPTarsierAnchor", 1, 0, 1.5f, 200),
-				"EntranceDoor", openDoor("EntranceDoor", -8), "NextStageDoor", Door("NextStageDoor", 0, 16));
-		}
-
-		private static Door openDoor(string name, float z)
-		{
-			Door door = Door(name, 0, z);
-			door.Left.localRotation = Quaternion.Euler(0, -80, 0);
-			door.Right.localRotation = Quaternion.Euler(0, 80, 0);
-			return door;
+				"EntranceDoor", OpenDoor("EntranceDoor", 0, -8), "NextStageDoor", Door("NextStageDoor", 0, 16));
 		}
 
 		/// <summary>
@@ -85,24 +73,20 @@ namespace Dalsatix.Start
 		{
 			Stage(GameManager.Stage.Stage3);
 			Stage3Runner runner = Obj("Stage3Runner").AddComponent<Stage3Runner>();
+			Entry(runner);
 			GameObject path = Obj("BossPath");
 			pathNode(path, -5, 12, true, 2.5f);
 			pathNode(path, 0, 16, false, 0);
 			pathNode(path, 5, 12, true, 2.5f);
 			pathNode(path, 0, 10, false, 2.5f);
 			Set(runner, "boss", boss(path.transform), "StartTrigger", Trigger("StartTrigger", -2.5f, 0.8f, 3, runner.StartGameplaySegment),
-				"IntroCameraAnchor", Anchor("IntroCameraAnchor", -3, 1.7f, -5),
-				"GameplayCameraAnchor", Obj("GameplayCameraAnchor").AddComponent<GameplayCameraAnchorLock>().transform,
 				"Outro1CameraAnchor", Anchor("Outro1CameraAnchor", 0, 1.7f, 0),
 				"Outro2CameraAnchor", Anchor("Outro2CameraAnchor", -4, 1.7f, 4),
 				"Outro3CameraAnchor", Anchor("Outro3CameraAnchor", 4, 1.7f, 4),
-				"IntroCharacterAnchor", Anchor("IntroCharacterAnchor", 0, 0, -7),
-				"IntroCharacterPath", Path("IntroCharacterPath", 0, -3, 0, 1.5f),
 				"Outro1CharacterAnchor", Anchor("Outro1CharacterAnchor", 0, 0, 2),
 				"Outro2CharacterAnchor", Anchor("Outro2CharacterAnchor", 0, 0, 4),
 				"Outro3CharacterAnchor", Anchor("Outro3CharacterAnchor", 0, 0, 6),
-				"FPTarsierAnchor", Anchor("FPTarsierAnchor", 1, 0, 1.5f, 200),
-				"EntranceDoor", openDoor("EntranceDoor", -8));
+				"EntranceDoor", OpenDoor("EntranceDoor", 0, -8));
 		}
 
 		private static void pathNode(GameObject path, float x, float z, bool drop, float idleSecs)

@@ -181,6 +181,31 @@ namespace Dalsatix.Start
 		}
 
 		/// <summary>
+		/// The anchors where each numbered stage starts, set on its runner: the camera watches from
+		/// behind while the characters run in to the player's place, and the tarsier then waits at
+		/// the player's side.
+		/// </summary>
+		public static void Entry(MonoBehaviour runner)
+		{
+			Set(runner, "IntroCameraAnchor", Anchor("IntroCameraAnchor", -3, 1.7f, -5),
+				"GameplayCameraAnchor", Obj("GameplayCameraAnchor").AddComponent<GameplayCameraAnchorLock>().transform,
+				"IntroCharacterAnchor", Anchor("IntroCharacterAnchor", 0, 0, -7),
+				"IntroCharacterPath", Path("IntroCharacterPath", 0, -3, 0, 1.5f),
+				"FPTarsierAnchor", Anchor("FPTarsierAnchor", 1, 0, 1.5f, 200));
+		}
+
+		/// <summary>
+		/// A door standing open, for the characters to come in through before it closes.
+		/// </summary>
+		public static Door OpenDoor(string name, float x, float z)
+		{
+			Door door = Door(name, x, z);
+			door.Left.localRotation = Quaternion.Euler(0, -80, 0);
+			door.Right.localRotation = Quaternion.Euler(0, 80, 0);
+			return door;
+		}
+
+		/// <summary>
 		/// A stage event trigger that the gaze activates after its lock-on time, calling back.
 		/// </summary>
 		public static StageEventTrigger Trigger(string name, float x, float y, float z, Action callback)
