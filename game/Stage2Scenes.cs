@@ -81,11 +81,7 @@ namespace Dalsatix.Start
 			pathNode(path, 0, 10, false, 2.5f);
 			Set(runner, "boss", boss(path.transform), "StartTrigger", Trigger("StartTrigger", -2.5f, 0.8f, 3, runner.StartGameplaySegment),
 				"Outro1CameraAnchor", Anchor("Outro1CameraAnchor", 0, 1.7f, 0),
-				"Outro2CameraAnchor", Anchor("Outro2CameraAnchor", -4, 1.7f, 4),
-				"Outro3CameraAnchor", Anchor("Outro3CameraAnchor", 4, 1.7f, 4),
 				"Outro1CharacterAnchor", Anchor("Outro1CharacterAnchor", 0, 0, 2),
-				"Outro2CharacterAnchor", Anchor("Outro2CharacterAnchor", 0, 0, 4),
-				"Outro3CharacterAnchor", Anchor("Outro3CharacterAnchor", 0, 0, 6),
 				"EntranceDoor", OpenDoor("EntranceDoor", 0, -8));
 		}
 

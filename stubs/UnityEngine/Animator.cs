@@ -40,9 +40,6 @@ namespace UnityEngine {
 		Dictionary<AnimatorState, StateMachineBehaviour[]> behaviours;
 		AnimatorState current;
 		float time;
-		public Vector3 lookAtPosition { get; private set; }
-		public float lookAtWeight { get; private set; }
-		public string CurrentState { get { return current?.Name; } }
 
 		internal override void OnCloned() {
 			floats = new Dictionary<int, float>();
@@ -67,10 +64,9 @@ namespace UnityEngine {
 		public float GetFloat(int id) { return floats.TryGetValue(id, out float f) ? f : 0; }
 		public void SetTrigger(int id) { triggers.Add(id); }
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-		public void SetLookAtPosition(Vector3 position) { lookAtPosition = position; }
-		public void SetLookAtWeight(float weight, float bodyWeight = 0, float headWeight = 1, float eyesWeight = 0, float clampWeight = 0.5f) {
-			lookAtWeight = weight;
-		}
+		// There is no skeleton to turn: the look-at calls of the IK pass change nothing.
+		public void SetLookAtPosition(Vector3 position) {}
+		public void SetLookAtWeight(float weight, float bodyWeight = 0, float headWeight = 1, float eyesWeight = 0, float clampWeight = 0.5f) {}
 
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour {
 			return stateBehaviours().Values.SelectMany(b => b).OfType<T>().ToArray();

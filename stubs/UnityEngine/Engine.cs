@@ -166,7 +166,6 @@ namespace UnityEngine {
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float timeScale = 1;
-		public static int frameCount { get { return Engine.frame; } }
 	}
 
 	public enum KeyCode { None, Escape, Space, Return }
@@ -220,7 +219,6 @@ namespace UnityEngine {
 
 	public static class Debug {
 		public static void Log(object message) { Engine.Log.Add(message + ""); }
-		public static void LogWarning(object message) { Engine.Log.Add("Warning: " + message); }
 		public static void LogError(object message) {
 			Engine.Log.Add("Error: " + message);
 			Engine.Errors.Add(message + "");
@@ -260,7 +258,6 @@ namespace UnityEngine {
 			return prefs.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
 		}
 		public static void SetInt(string key, int value) { prefs[key] = value.ToString(); }
-		public static void DeleteAll() { prefs.Clear(); }
 		public static void Save() {
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 			File.WriteAllLines(path, prefs.Select(p => p.Key + "\t" + p.Value));

@@ -11,8 +11,8 @@ namespace UnityEngine {
 
 	public sealed class AudioSource : Behaviour, ITick {
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, spatialBlend;
-		public bool loop, playOnAwake;
+		public float volume = 1;
+		public bool loop;
 		public bool isPlaying { get; private set; }
 		float delay = -1, played;
 
@@ -91,7 +91,6 @@ namespace UnityEngine {
 
 	public sealed class ParticleSystem : Component, ITick {
 		public float duration = 1;
-		public bool loop;
 		public bool isPlaying { get; private set; }
 		float played;
 
@@ -104,7 +103,7 @@ namespace UnityEngine {
 		public bool IsAlive() { return isPlaying; }
 
 		void ITick.Tick() {
-			if (isPlaying && !loop && (played += Time.deltaTime) >= duration) isPlaying = false;
+			if (isPlaying && (played += Time.deltaTime) >= duration) isPlaying = false;
 		}
 	}
 

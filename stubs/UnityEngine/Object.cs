@@ -56,7 +56,6 @@ namespace UnityEngine {
 		internal bool active = true, keep, asset;
 		public Transform transform { get; private set; }
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") {}
 		public GameObject(string name, params Type[] types) {
@@ -136,7 +135,6 @@ namespace UnityEngine {
 			Engine.buildingAsset = depth;
 			go.active = active;
 			go.layer = layer;
-			go.tag = tag;
 			map[this] = go;
 			map[transform] = go.transform;
 			go.transform.copyPose(transform);
@@ -152,7 +150,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -256,7 +253,6 @@ namespace UnityEngine {
 		public Transform parent { get { return parentTr; } set { SetParent(value, true); } }
 		public Transform root { get { return parentTr == null ? this : parentTr.root; } }
 		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public void SetParent(Transform p, bool worldPositionStays = true) {
@@ -317,7 +313,6 @@ namespace UnityEngine {
 			if (dir.sqrMagnitude > 0) rotation = Quaternion.LookRotation(dir, Vector3.up);
 		}
 
-		public Transform Find(string n) { return children.FirstOrDefault(c => c.name == n); }
 	}
 
 	public sealed class RectTransform : Transform {

@@ -14,9 +14,7 @@ namespace UnityEngine {
 
 	public struct RaycastHit {
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public class Collider : Component {
@@ -61,7 +59,7 @@ namespace UnityEngine {
 				float inside = Mathf.Sqrt(r * r - miss2);
 				float d = along - inside >= 0 ? along - inside : along + inside;
 				if (d < 0 || d > maxDistance || d >= hit.distance) continue;
-				hit = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+				hit = new RaycastHit { collider = c, distance = d };
 			}
 			return hit.collider != null;
 		}
