@@ -351,7 +351,7 @@ namespace UnityEngine {
 		}
 
 		static bool serialized(FieldInfo f) {
-			return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
+			return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
 				&& !typeof(Delegate).IsAssignableFrom(f.FieldType);
 		}
 
@@ -362,7 +362,7 @@ namespace UnityEngine {
 				for (int i = 0; i < a.Length; i++) result.SetValue(copy(a.GetValue(i), map), i);
 				return result;
 			}
-			if (value != null && value.GetType().IsClass && value.GetType().IsSerializable && !(value is string)) {
+			if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false) && !(value is string)) {
 				object result = Activator.CreateInstance(value.GetType(), true);
 				foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					if (serialized(f)) f.SetValue(result, copy(f.GetValue(value), map));
