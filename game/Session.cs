@@ -76,7 +76,11 @@ namespace Dalsatix.Start
 				Frames(1);
 				break;
 			case "key":
-				Engine.PressKey(KeyCode.Escape);
+				if (arg == "escape") {
+					Engine.PressKey(KeyCode.Escape);
+				} else {
+					print("no key " + arg + " here: only escape");
+				}
 				Frames(1);
 				break;
 			case "swipe":
