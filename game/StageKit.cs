@@ -42,7 +42,7 @@ namespace Dalsatix.Start
 				"TarsierPrefab", Engine.Asset(() => character("Tarsier")));
 		}
 
-		public static UIGameHUD Hud()
+		public static void Hud()
 		{
 			GameObject canvas = Canvas("UIGameHUD");
 			Transform tr = canvas.transform;
@@ -73,12 +73,11 @@ namespace Dalsatix.Start
 			GameObject dead = Image("Defeat", tr, false).gameObject;
 			GameObject clear = Image("StageClear", tr, false).gameObject;
 
-			UIGameHUD hud = Add<UIGameHUD>(canvas, "Blinker", Blinker(tr), "FPSDisplay", fps.AddComponent<UIFPSDisplay>(),
+			Add<UIGameHUD>(canvas, "Blinker", Blinker(tr), "FPSDisplay", fps.AddComponent<UIFPSDisplay>(),
 				"Reticle", Reticle(tr), "EnemyPositionIndicator", indicator.AddComponent<UIEnemyPositionIndicator>(),
 				"DamageDirectionIndicator", damage.AddComponent<UIDamageDirectionIndicator>(), "Dialogue", Dialogue(tr),
 				"Pause", Add<UIPause>(pause, "Overlay", pauseOverlay), "PlayerDead", Add<UIPlayerDead>(dead, "Overlay", deadOverlay),
 				"StageClear", clear.AddComponent<UIStageClear>(), "Health", health.AddComponent<UIHealth>());
-			return hud;
 		}
 
 		/// <summary>
