@@ -52,7 +52,11 @@ namespace Dalsatix.Start
 			string arg = words.Length > 1 ? words[1].Trim() : "";
 			switch (words[0]) {
 			case "wait":
-				Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / FRAME_SECS));
+				if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float secs)) {
+					Frames((int)Math.Round(secs / FRAME_SECS));
+				} else {
+					print("wait takes only seconds, as in wait 1.5");
+				}
 				break;
 			case "look":
 				lookName = arg;
@@ -84,7 +88,11 @@ namespace Dalsatix.Start
 				Frames(1);
 				break;
 			case "swipe":
-				swipe(arg == "left" ? -200 : 200);
+				if (arg == "left" || arg == "right") {
+					swipe(arg == "left" ? -200 : 200);
+				} else {
+					print("swipe takes only left or right");
+				}
 				break;
 			case "pause":
 			case "resume":
@@ -135,7 +143,8 @@ namespace Dalsatix.Start
 
 		/// <summary>
 		/// Keeps the head turned to the nearest active object named lookName: the gyro attitude is
-		/// set so that the head camera faces it, whatever rig turn and calibration lie above it.
+		/// set so that the head camera faces it, through CameraManager's turn from device axes, and
+		/// whatever rig turn and calibration lie above it.
 		/// </summary>
 		private void aim()
 		{
@@ -152,7 +161,15 @@ namespace Dalsatix.Start
 			SphereCollider c = target.GetComponent<SphereCollider>();
 			Vector3 point = c ? target.transform.TransformPoint(c.center) : target.transform.position;
 			Quaternion attitude = Input.gyro.attitude;
-			Engine.SetGyro(attitude * Quaternion.Inverse(cm.CamTr.rotation) * Quaternion.LookRotation(point - eye));
+			Engine.SetGyro(attitude * mirror(Quaternion.Inverse(cm.CamTr.rotation) * Quaternion.LookRotation(point - eye)));
+		}
+
+		/// <summary>
+		/// Mirrors a turn in z, as CameraManager does to the attitude between the device's axes and the engine's.
+		/// </summary>
+		private static Quaternion mirror(Quaternion q)
+		{
+			return new Quaternion(q.x, q.y, -q.z, -q.w);
 		}
 
 		private static bool visible(Graphic g)

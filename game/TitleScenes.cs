@@ -76,6 +76,7 @@ namespace Dalsatix.Start
 		private static Toggle toggle(string name, Transform parent, UnityEngine.Events.UnityAction<bool> onChanged)
 		{
 			Toggle toggle = Add<Toggle>(Image(name, parent).gameObject);
+			toggle.isOn = name == "Entrance"; // the scene holds the entrance toggle on
 			toggle.onValueChanged.AddListener(onChanged);
 			return toggle;
 		}

@@ -70,13 +70,23 @@ namespace Dalsatix
 			if (CamTr == null) {
 				return;
 			}
-			// The stand-in reports the gyro attitude already in engine axes.
-			CamTr.localRotation = calibration * Input.gyro.attitude;
+			CamTr.localRotation = calibration * gyroRotation();
 		}
 
 		public void CalibrateGyro()
 		{
-			calibration = Quaternion.Euler(0, -Input.gyro.attitude.eulerAngles.y, 0);
+			calibration = Quaternion.Euler(0, -gyroRotation().eulerAngles.y, 0);
+		}
+
+		/// <summary>
+		/// The gyro attitude, given in the device's right-handed axes, turned into the engine's
+		/// left-handed axes and a quarter turn about x, so a phone held up before the eyes looks
+		/// level and ahead.
+		/// </summary>
+		private static Quaternion gyroRotation()
+		{
+			Quaternion q = Input.gyro.attitude;
+			return Quaternion.Euler(90, 0, 0) * new Quaternion(q.x, q.y, -q.z, -q.w);
 		}
 	}
 }

@@ -172,7 +172,7 @@ namespace UnityEngine {
 
 	public sealed class Gyroscope {
 		public bool enabled;
-		// Given in engine axes by the stand-in's driver.
+		// The device attitude, in the device's right-handed axes: identity is a phone lying flat, screen up.
 		public Quaternion attitude { get; internal set; } = Quaternion.identity;
 	}
 

@@ -1,5 +1,6 @@
 /*
- * The rules the stages rest on: the shipped dialogue chains, saved progress and its defaults.
+ * The rules the stages rest on: the shipped dialogue chains, saved progress and its defaults, and
+ * how the phone's gyro turns the head.
  */
 using Dalsatix.Start;
 using UnityEngine;
@@ -70,6 +71,25 @@ namespace Dalsatix.Tests
 				Assert.Equal(CameraManager.CameraType.Stereo, Persistence.CameraType);
 				Assert.Equal(GameManager.Stage.Stage3, Persistence.ClearedStage);
 				Assert.False(Persistence.IsNewGame());
+			}
+		}
+
+		[Fact]
+		public void APhoneHeldUpLooksAheadFromTheHeadingAtCalibration()
+		{
+			// Device attitudes, right-handed: a quarter turn about x stands a flat phone up before
+			// the eyes, and a quarter turn clockwise about up then faces it right.
+			float s = (float)System.Math.Sqrt(0.5);
+			Quaternion upright = new Quaternion(s, 0, 0, s);
+			using (GameRun game = new GameRun().Start("EntranceScene")) {
+				Engine.SetGyro(new Quaternion(0, 0, -s, s) * upright);
+				game.Run("wait 0.5");
+				Transform head = GameRun.Find<CameraManager>().CamTr;
+				Assert.InRange(Vector3.Angle(Vector3.forward, head.localRotation * Vector3.forward), 0, 1);
+
+				Engine.SetGyro(upright);
+				game.Run("wait 0.1");
+				Assert.InRange(Vector3.Angle(new Vector3(-1, 0, 0), head.localRotation * Vector3.forward), 0, 1);
 			}
 		}
 	}

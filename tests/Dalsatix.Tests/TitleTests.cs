@@ -80,6 +80,7 @@ namespace Dalsatix.Tests
 				toMainMenu(game);
 				string select = game.Run("click StageSelect");
 				Assert.Contains("shown: Back, Entrance, Stage1, Stage2, Start", select);
+				Assert.Contains("sound: hs_se_target\n", select);
 
 				game.Run("toggle Stage2");
 				Assert.Equal(GameManager.Stage.Stage2, Countdown.NextStage);
