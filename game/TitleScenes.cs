@@ -56,7 +56,7 @@ namespace Dalsatix.Start
 			GameObject toggles = UI("Toggles", stageSelect.transform);
 			UIStageSelectToggle picker = stageSelect.AddComponent<UIStageSelectToggle>();
 			Set(picker,
-				"entranceToggle", toggle("Entrance", toggles.transform, picker.ToggleEntrance),
+				"entranceToggle", toggle("Entrance", toggles.transform, picker.ToggleEntrance, true),
 				"stage1Toggle", toggle("Stage1", toggles.transform, picker.ToggleStage1),
 				"stage2Toggle", toggle("Stage2", toggles.transform, picker.ToggleStage2),
 				"stage3Toggle", toggle("Stage3", toggles.transform, picker.ToggleStage3));
@@ -73,10 +73,10 @@ namespace Dalsatix.Start
 				"Mono", mono, "Stereo", stereo, "ScreenFader", fader(canvas.transform));
 		}
 
-		private static Toggle toggle(string name, Transform parent, UnityEngine.Events.UnityAction<bool> onChanged)
+		private static Toggle toggle(string name, Transform parent, UnityEngine.Events.UnityAction<bool> onChanged, bool isOn = false)
 		{
 			Toggle toggle = Add<Toggle>(Image(name, parent).gameObject);
-			toggle.isOn = name == "Entrance"; // the scene holds the entrance toggle on
+			toggle.isOn = isOn;
 			toggle.onValueChanged.AddListener(onChanged);
 			return toggle;
 		}
