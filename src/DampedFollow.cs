@@ -1,7 +1,7 @@
 /*
  * Makes its object trail its parent. On the first frame a parent exists, it snaps to the parent's
- * world pose. After that, each frame it slerps rotation and position toward the parent at a rate
- * that grows with the remaining angle.
+ * world pose. After that, each frame it slerps rotation and lerps position toward the parent at a
+ * rate that grows with the remaining angle.
  */
 namespace Dalsatix {
 	using System;
@@ -78,7 +78,7 @@ namespace Dalsatix {
 					rootTr.localRotation = Quaternion.Euler(euler);
 				}
 				
-				pos = Vector3.Slerp(pos, parentTr.position, deltaTime * damp);
+				pos = Vector3.Lerp(pos, parentTr.position, deltaTime * damp);
 				rootTr.position = pos;
 			}
 		}

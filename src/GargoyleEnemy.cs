@@ -403,6 +403,15 @@ namespace Dalsatix
                 availableNodes[index] = node;
                 ++index;
             }
+            if (index == 0)
+            {
+                // No other free node lies within reach, so the gargoyle keeps the one it has.
+                if (currentNode)
+                {
+                    currentNode.Occupied = true;
+                }
+                return;
+            }
             
             int[] indexArray = new int[index];
             if (index > 1)

@@ -2,8 +2,8 @@
  * Outlines a renderer by switching its materials to an outline shader and animating their
  * _RimColor and _RimPower. StartHighlight begins an endless ping-pong pulse between the current
  * from and to values. SetIdleColors and SetSelectedColors replace those values and, while
- * highlighted, first blend from the current look to the new starting values, with the blending
- * flag holding the pulse still. StopHighlight stops every coroutine and restores the original
+ * highlighted, first blend from the current look to the new starting values, with the pulse held
+ * still while any blend runs. StopHighlight stops every coroutine and restores the original
  * shader.
  */
 using UnityEngine;
@@ -29,7 +29,10 @@ public class ObjectHighlight : MonoBehaviour
 	private float fromRimPower;
 	private float toRimPower;
 	private bool highlighted;
-	private bool blending;
+	/// <summary>
+	/// Blends still running; the pulse holds still while any is.
+	/// </summary>
+	private int blending;
 
 	public void Awake()
 	{
@@ -65,6 +68,7 @@ public class ObjectHighlight : MonoBehaviour
 			mats[i].shader = origShader;
 		}
 		highlighted = false;
+		blending = 0;
 	}
 
 	public void SetIdleColors()
@@ -95,9 +99,9 @@ public class ObjectHighlight : MonoBehaviour
 		bool dir = true;
 		float t = 0;
 		while (t < 1.0f) {
-			if (blending) {
+			if (blending > 0) {
 				// While a blend runs, t is held at 0, so the pulse restarts its current direction
-				// once blending clears.
+				// once the last blend ends.
 				if (t > 0) {
 					t = 0;
 				}
@@ -123,7 +127,7 @@ public class ObjectHighlight : MonoBehaviour
 
 	private IEnumerator blendCoroutine()
 	{
-		blending = true;
+		++blending;
 		float t = 0;
 		Color curRimColor = mats[0].GetColor("_RimColor");
 		float curRimPower = mats[0].GetFloat("_RimPower");
@@ -134,7 +138,7 @@ public class ObjectHighlight : MonoBehaviour
 			setRimPower(Mathf.Lerp(curRimPower, fromRimPower, t));
 			yield return null;
 		}
-		blending = false;
+		--blending;
 	}
 
 	private void setRimColor(Color value)

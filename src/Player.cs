@@ -137,6 +137,7 @@ namespace Dalsatix {
 			if (interactable) {
 				SingletonBehaviour<UIGameHUD>.Instance.Reticle.Show();
 			} else {
+				this.ClearSelection(false);
 				SingletonBehaviour<UIGameHUD>.Instance.Reticle.Hide();
 			}
 			this.interactable = interactable;

@@ -59,7 +59,7 @@ namespace Dalsatix {
 				CameraManager.Instance.transform.position = Outro1CameraAnchor.position;
 				Quaternion camRot = CameraManager.Instance.CamTr.rotation;
 				camRot.x = camRot.z = 0;
-				Vector3 camForward = camRot * Vector3.forward;
+				Vector3 camForward = camRot.normalized * Vector3.forward;
 				Vector3 bossPos = Player.Instance.RootTr.position + camForward * 8f;
 				bossPos.y = 0;
 				boss.transform.position = bossPos;

@@ -131,6 +131,7 @@ namespace Dalsatix {
 		}
 
 		public void OffsetFollowCharacterRun(Transform pathRoot) {
+			isIdle = false;
 			animator.SetBool(HASH_PARAM_RUNNING, true);
 
 			//Transform 배열 몽땅 만들어주기

@@ -53,7 +53,7 @@ namespace Dalsatix {
 
 			Quaternion camRot = CameraManager.Instance.CamTr.rotation;
 			camRot.x = camRot.z = 0;
-			Vector3 camFwd = camRot * Vector3.forward;
+			Vector3 camFwd = camRot.normalized * Vector3.forward;
 			Vector3 damageFwd = (to - from).normalized;
 
 			float angle = Vector3.Angle(camFwd, damageFwd);

@@ -74,10 +74,10 @@ namespace Dalsatix
             // Both points are flattened to y = 0 so only horizontal direction counts.
             camPos.y = tgtPos.y = 0;
             var camYawRot = CameraManager.Instance.CamTr.rotation;
-            // Zeroing the x and z quaternion parts keeps only y and w, leaving a heading around
-            // the vertical axis.
+            // Zeroing the x and z quaternion parts keeps only y and w, which, normalized, leave a
+            // heading around the vertical axis.
             camYawRot.x = camYawRot.z = 0;
-            var camForward = camYawRot * Vector3.forward;
+            var camForward = camYawRot.normalized * Vector3.forward;
             var toTgt = (tgtPos - camPos).normalized;
             // Vector3.Angle is unsigned, 0 to 180, so the sign of the cross product's y picks the
             // side. Example: a target 90° to the right gives cross.y > 0 and an angle of 270,

@@ -138,6 +138,15 @@ namespace Dalsatix.Tests
 				Assert.Contains("hs_se_target", game.Run("wait 0.3"));
 				Assert.Equal(GameManager.State.Playing, GameRun.Find<GameManager>().GameState);
 			}
+			using (GameRun game = new GameRun().Start("Stage1Scene")) {
+				// Control taken away mid lock-on drops the selection, so it locks on afresh later.
+				game.Run("wait 19", "look StartTrigger", "wait 1");
+				Player player = GameRun.Find<Player>();
+				player.ToThirdPerson();
+				player.SetInteractable(true);
+				game.Run("wait 3");
+				Assert.Equal(GameManager.State.Playing, GameRun.Find<GameManager>().GameState);
+			}
 		}
 
 		[Fact]
@@ -154,6 +163,14 @@ namespace Dalsatix.Tests
 				Assert.Equal(Player.MAX_HEALTH, player.Health);
 
 				game.Run("resume", "swipe right");
+				// Looking up and to the right, a hit from straight ahead is shown to the left.
+				Transform cam = CameraManager.Instance.CamTr;
+				Build.Obj("Sky", null, cam.position.x + 10, cam.position.y + 17, cam.position.z);
+				game.Run("look Sky", "wait 0.5");
+				player.Hit(cam.position + Vector3.forward * 10);
+				game.Run("wait 0.1");
+				UIDamagePoint point = Assert.Single(Object.FindObjectsOfType<UIDamagePoint>());
+				Assert.Equal(90, point.transform.parent.localRotation.eulerAngles.z, 0.5f);
 				for (int i = 0; i < Player.MAX_HEALTH; i++) {
 					player.Hit(Vector3.forward);
 				}

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Text;
 using Dalsatix.Start;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Dalsatix.Tests
@@ -57,11 +58,17 @@ namespace Dalsatix.Tests
 				Assert.Contains("A giant guards this hall.", intro);
 				Assert.Contains("giant_roar", intro);
 
-				string play = game.Run("look ArmTarget", "wait 12", "look LegTarget", "wait 12", "look BackTarget", "wait 8");
+				// Looking up and aside as the giant falls, it is still set down 8 units ahead.
+				Transform cam = CameraManager.Instance.CamTr;
+				Build.Obj("Sky", null, cam.position.x + 10, cam.position.y + 17, cam.position.z);
+				string play = game.Run("look ArmTarget", "wait 12", "look LegTarget", "wait 12", "look BackTarget", "wait 0.6", "look Sky", "wait 7.4");
 				Assert.Equal(3, count(play, "target_break"));
 				Assert.Contains("Every target is broken. The giant stops.", play);
 				Assert.Contains("giant_kneel", play);
 				Assert.Equal(GameManager.Stage.Stage3, Persistence.ClearedStage);
+				Vector3 ahead = GameRun.Find<BossEnemy>().transform.position - GameRun.Find<Player>().RootTr.position;
+				ahead.y = 0;
+				Assert.Equal(8, ahead.magnitude, 0.01f);
 
 				string outro = game.Run("wait 8");
 				Assert.Contains("The giant kneels and lets us climb on.", outro);
@@ -73,8 +80,9 @@ namespace Dalsatix.Tests
 
 		/// <summary>
 		/// With every gargoyle sure to attack once it may, they still attack one at a time; while
-		/// the player looks away the attacker is shown by the position indicator, each attack costs
-		/// health, and the attacker retreats so that another can attack.
+		/// the player looks away, up and behind, the attacker is shown by the position indicator
+		/// turned to its heading, each attack costs health, and the attacker retreats so that
+		/// another can attack.
 		/// </summary>
 		[Fact]
 		public void OnlyOneGargoyleAttacksAtATime()
@@ -85,12 +93,22 @@ namespace Dalsatix.Tests
 				foreach (GargoyleEnemy g in gargoyles) {
 					Build.Set(g, "StackingAttackChance", 100);
 				}
-				StringBuilder shown = new StringBuilder(game.Run("look EntranceDoor"));
+				Transform cam = CameraManager.Instance.CamTr;
+				Build.Obj("Sky", null, cam.position.x - 5, cam.position.y + 12, cam.position.z - 5);
+				StringBuilder shown = new StringBuilder(game.Run("look Sky"));
 				int attacks = 0, before = 0;
 				for (int frame = 0; frame < 60 * 25; frame++) {
 					shown.Append(game.Run("wait 0.0167"));
 					int attacking = gargoyles.Count(g => g.IsInAttackState);
 					Assert.True(attacking <= 1, "attackers: " + attacking);
+					Image outer = Object.FindObjectsOfType<Image>().FirstOrDefault(i => i.name == "EnemyPositionOuter" && i.enabled);
+					if (outer) {
+						Vector3 heading = cam.forward, toAttacker = gargoyles.Single(g => g.IsInAttackState).transform.position - cam.position;
+						heading.y = toAttacker.y = 0;
+						float angle = Vector3.Angle(heading, toAttacker);
+						angle = Vector3.Cross(heading, toAttacker).y > 0 ? 360 - angle : angle;
+						Assert.Equal(angle, outer.transform.parent.parent.localRotation.eulerAngles.z, 0.5f);
+					}
 					if (attacking > before) {
 						attacks++;
 					}
@@ -99,6 +117,28 @@ namespace Dalsatix.Tests
 				Assert.True(attacks >= 2, "attacks: " + attacks);
 				Assert.True(GameRun.Find<Player>().Health < Player.MAX_HEALTH);
 				Assert.Contains("shown: EnemyAlert, EnemyPositionOuter", shown.ToString());
+				Assert.Empty(Engine.Errors);
+			}
+		}
+
+		/// <summary>
+		/// Once every other node in reach is taken, a gargoyle keeps its own node and goes on
+		/// leaping and attacking from there.
+		/// </summary>
+		[Fact]
+		public void AGargoyleWithNoOtherFreeNodeInReachKeepsItsOwn()
+		{
+			using (GameRun game = new GameRun()) {
+				toGameplay(game, "Stage2Scene");
+				GargoylePathNode[] nodes = Object.FindObjectsOfType<GargoylePathNode>();
+				game.Run("wait 4");
+				Assert.Equal(3, nodes.Count(n => n.Occupied));
+				foreach (GargoylePathNode n in nodes) {
+					n.Occupied = true;
+				}
+				string play = game.Run("wait 15");
+				Assert.Contains("gargoyle_leap", play);
+				Assert.Contains("gargoyle_flapping", play);
 				Assert.Empty(Engine.Errors);
 			}
 		}
