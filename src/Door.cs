@@ -1,7 +1,8 @@
 /*
  * Swings a pair of door leaves open or shut over three seconds and reports completion through an
- * optional callback. Open and Close each play their sound and then start a coroutine that eases
- * both leaves' local Y rotation from wherever they are now, so either one can begin mid-swing.
+ * optional callback. Open and Close each stop the swing under way, play their sound and then start
+ * a coroutine that eases both leaves' local Y rotation from wherever they are now, so either one
+ * can begin mid-swing.
  * Open turns Left to -80 degrees and Right to +80, and Close returns both to zero.
  */
 using UnityEngine;
@@ -24,11 +25,13 @@ namespace Dalsatix
 
 		public void Open(Action onComplete)
 		{
+			StopAllCoroutines();
 			StartCoroutine(openCoroutine(onComplete));
 		}
 
 		public void Close(Action onComplete)
 		{
+			StopAllCoroutines();
 			StartCoroutine(closeCoroutine(onComplete));
 		}
 
