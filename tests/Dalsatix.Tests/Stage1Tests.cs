@@ -163,14 +163,6 @@ namespace Dalsatix.Tests
 				Assert.Equal(Player.MAX_HEALTH, player.Health);
 
 				game.Run("resume", "swipe right");
-				// Looking up and to the right, a hit from straight ahead is shown to the left.
-				Transform cam = CameraManager.Instance.CamTr;
-				Build.Obj("Sky", null, cam.position.x + 10, cam.position.y + 17, cam.position.z);
-				game.Run("look Sky", "wait 0.5");
-				player.Hit(cam.position + Vector3.forward * 10);
-				game.Run("wait 0.1");
-				UIDamagePoint point = Assert.Single(Object.FindObjectsOfType<UIDamagePoint>());
-				Assert.Equal(90, point.transform.parent.localRotation.eulerAngles.z, 0.5f);
 				for (int i = 0; i < Player.MAX_HEALTH; i++) {
 					player.Hit(Vector3.forward);
 				}

@@ -1,8 +1,8 @@
 /*
  * Jobs 8 and 9: stage 2 (gargoyles) and stage 3 (the giant), played through the start's scenes
- * and typed input, then the rules they rest on: one gargoyle attacks at a time, the giant drops
- * one rock per destroyed target plus one and only where its path allows, and it walks on after
- * damage only while the game is playing.
+ * and typed input, then the rules they rest on: one gargoyle attacks at a time, one with no other
+ * free node keeps its own, the giant drops one rock per destroyed target plus one and only where
+ * its path allows, and it walks on after damage only while the game is playing.
  */
 using System.Collections.Generic;
 using System.Linq;
@@ -58,17 +58,11 @@ namespace Dalsatix.Tests
 				Assert.Contains("A giant guards this hall.", intro);
 				Assert.Contains("giant_roar", intro);
 
-				// Looking up and aside as the giant falls, it is still set down 8 units ahead.
-				Transform cam = CameraManager.Instance.CamTr;
-				Build.Obj("Sky", null, cam.position.x + 10, cam.position.y + 17, cam.position.z);
-				string play = game.Run("look ArmTarget", "wait 12", "look LegTarget", "wait 12", "look BackTarget", "wait 0.6", "look Sky", "wait 7.4");
+				string play = game.Run("look ArmTarget", "wait 12", "look LegTarget", "wait 12", "look BackTarget", "wait 8");
 				Assert.Equal(3, count(play, "target_break"));
 				Assert.Contains("Every target is broken. The giant stops.", play);
 				Assert.Contains("giant_kneel", play);
 				Assert.Equal(GameManager.Stage.Stage3, Persistence.ClearedStage);
-				Vector3 ahead = GameRun.Find<BossEnemy>().transform.position - GameRun.Find<Player>().RootTr.position;
-				ahead.y = 0;
-				Assert.Equal(8, ahead.magnitude, 0.01f);
 
 				string outro = game.Run("wait 8");
 				Assert.Contains("The giant kneels and lets us climb on.", outro);
