@@ -84,7 +84,7 @@ namespace Dalsatix
 
         public void Update()
         {
-            if (SingletonBehaviour<GameManager>.Instance.Paused)
+            if (GameManager.Instance.Paused)
             {
                 return;
             }
@@ -182,7 +182,7 @@ namespace Dalsatix
         public void Idle()
         {
             enableTargets();
-            if (SingletonBehaviour<GameManager>.Instance.IsUpdatable() && pathNodes[nextNodeIndex].CanDropRocksHere)
+            if (GameManager.Instance.IsUpdatable() && pathNodes[nextNodeIndex].CanDropRocksHere)
             {
                 if (UnityEngine.Random.Range(0, 100) < rockDropChance)
                 {
@@ -227,7 +227,7 @@ namespace Dalsatix
             // one rock per destroyed target, plus one
             var amount = targets.Length - getRemainingTargets() + 1;
             var dirIndex = -(amount / 2);
-            var playerPos = SingletonBehaviour<Player>.Instance.RootTr.position;
+            var playerPos = Player.Instance.RootTr.position;
             var enemyPos = rootTr.position;
 
             // keep y coordinates of player and enemy the same so that the direction will be horizontal only
@@ -276,12 +276,12 @@ namespace Dalsatix
 
         public void DieFinished()
         {
-            SingletonBehaviour<Stage3Runner>.Instance.AwayToEnding();
+            Stage3Runner.Instance.AwayToEnding();
         }
 
         public void DamageFinished()
         {
-            if (!SingletonBehaviour<GameManager>.Instance.IsUpdatable())
+            if (!GameManager.Instance.IsUpdatable())
             {
                 return;
             }
@@ -359,7 +359,7 @@ namespace Dalsatix
 
         public void Hit(Vector3 targetPosition, int location)
         {
-            SingletonBehaviour<EffectManager>.Instance.PlayEffect("EF_Staff_Hit", targetPosition);
+            EffectManager.Instance.PlayEffect("EF_Staff_Hit", targetPosition);
             Hit();
             if (allTargetsDestroyed())
             {

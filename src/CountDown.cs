@@ -14,8 +14,8 @@ namespace Dalsatix {
 		public float CountdownSecs;
 
 		public void Start() {
-			SingletonBehaviour<UICountdown>.Instance.Init();
-			SingletonBehaviour<UICountdown>.Instance.SetCountdownNumber((int)CountdownSecs);
+			UICountdown.Instance.Init();
+			UICountdown.Instance.SetCountdownNumber((int)CountdownSecs);
 			StartCoroutine(startCoroutine());
 		}
 
@@ -24,7 +24,7 @@ namespace Dalsatix {
 			yield return new WaitForEndOfFrame();
 			yield return new WaitForEndOfFrame();
 
-			SingletonBehaviour<UICountdown>.Instance.ScreenFader.FadeIn(0.5f, startCountdown);
+			UICountdown.Instance.ScreenFader.FadeIn(0.5f, startCountdown);
 		}
 
 		void startCountdown() {
@@ -39,13 +39,13 @@ namespace Dalsatix {
 			while (t >= 0) {
 				t -= Time.deltaTime;
 				f -= Time.deltaTime;
-				SingletonBehaviour<UICountdown>.Instance.SetCountdownFill(f);
+				UICountdown.Instance.SetCountdownFill(f);
 
 				// With CountdownSecs 3, the number drops from 3 to 2, 1 and 0 at roughly
 				// one-second marks, and t passes zero around the same time as the last drop.
 				if (f < 0) {
 					sec--;
-					SingletonBehaviour<UICountdown>.Instance.SetCountdownNumber(sec);
+					UICountdown.Instance.SetCountdownNumber(sec);
 					f++;
 				}
 
@@ -57,7 +57,7 @@ namespace Dalsatix {
 		}
 
 		public void LoadScene(string sceneName) {
-			SingletonBehaviour<UICountdown>.Instance.ScreenFader.FadeOut(0.5f, () => {
+			UICountdown.Instance.ScreenFader.FadeOut(0.5f, () => {
 				Application.LoadLevel(sceneName);
 			});
 		}

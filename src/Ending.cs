@@ -38,8 +38,8 @@ namespace Dalsatix {
 		Transform outroWalkPath;
 
 		public void Start() {
-			SingletonBehaviour<CameraManager>.Instance.Init();
-			SingletonBehaviour<UIEnding>.Instance.AttachTo(SingletonBehaviour<CameraManager>.Instance.CamTr, SingletonBehaviour<CameraManager>.Instance.Cam);
+			CameraManager.Instance.Init();
+			UIEnding.Instance.AttachTo(CameraManager.Instance.CamTr, CameraManager.Instance.Cam);
 
 			StartCoroutine(startCoroutine());
 		}
@@ -52,7 +52,7 @@ namespace Dalsatix {
 			tarsier.SnapToAnchor(boss.TarsierHandAnchor);
 
 			boss.SnapToAnchor(introWalkAnchor);
-			SingletonBehaviour<CameraManager>.Instance.transform.position = introWalkCameraAnchor.position;
+			CameraManager.Instance.transform.position = introWalkCameraAnchor.position;
 
 			// This walk runs alongside the eye-opening and ENDING_1; the next step starts only
 			// when the giant reaches its last anchor.
@@ -63,12 +63,12 @@ namespace Dalsatix {
 			yield return new WaitForEndOfFrame();
 
 			//자이로 calibration
-			SingletonBehaviour<CameraManager>.Instance.CalibrateGyro();
+			CameraManager.Instance.CalibrateGyro();
 			yield return new WaitForEndOfFrame();
 
 			// The ENDING_1 dialogue this leads to has no callback, so it does not advance the
 			// sequence.
-			SingletonBehaviour<UIEnding>.Instance.Blinker.OpenEyes(introWalk);
+			UIEnding.Instance.Blinker.OpenEyes(introWalk);
 		}
 
 		void initializeAudio() {
@@ -86,19 +86,19 @@ namespace Dalsatix {
 
 		IEnumerator introWalkCoroutine() {
 			yield return new WaitForSeconds(2);
-			SingletonBehaviour<DialogueManager>.Instance.PlayDialogueChain("ENDING_1", null);
+			DialogueManager.Instance.PlayDialogueChain("ENDING_1", null);
 		}
 
 		void firstPersonIdle() {
-			SingletonBehaviour<UIEnding>.Instance.Blinker.Blink(() => {
+			UIEnding.Instance.Blinker.Blink(() => {
 				// This runs while the eyes are shut: the character is hidden, the tarsier starts
 				// looking at the camera, and the camera moves 1.7 units above the character's hand
 				// anchor.
 				character.Hide();
 
-				tarsier.SetLookAtTarget(SingletonBehaviour<CameraManager>.Instance.CamTr);
+				tarsier.SetLookAtTarget(CameraManager.Instance.CamTr);
 				tarsier.SetLookingAt(true);
-				SingletonBehaviour<CameraManager>.Instance.transform.position = boss.CharacterHandAnchor.position + Vector3.up * 1.7f;
+				CameraManager.Instance.transform.position = boss.CharacterHandAnchor.position + Vector3.up * 1.7f;
 			}, firstPersonIdleHackSequence);
 		}
 
@@ -108,19 +108,19 @@ namespace Dalsatix {
 
 		IEnumerator firstPersonIdleCoroutine() {
 			yield return new WaitForSeconds(5);
-			SingletonBehaviour<DialogueManager>.Instance.PlayDialogueChain("ENDING_2", outro);
+			DialogueManager.Instance.PlayDialogueChain("ENDING_2", outro);
 		}
 
 		void outro() {
-			SingletonBehaviour<UIEnding>.Instance.Blinker.Blink(() => {
+			UIEnding.Instance.Blinker.Blink(() => {
 				character.Show();
 				tarsier.SetLookingAt(false);
 				// Only the giant is moved here; Update carries the riders to its new hand
 				// positions.
 				boss.SnapToAnchor(outroWalkAnchor);
-				SingletonBehaviour<CameraManager>.Instance.transform.position = outroWalkCameraAnchor.position;
+				CameraManager.Instance.transform.position = outroWalkCameraAnchor.position;
 			}, () => {
-				SingletonBehaviour<DialogueManager>.Instance.PlayDialogueChain("ENDING_3", outroStartWalk);
+				DialogueManager.Instance.PlayDialogueChain("ENDING_3", outroStartWalk);
 			});
 		}
 
@@ -137,7 +137,7 @@ namespace Dalsatix {
 		}
 
 		void fin() {
-			SingletonBehaviour<UIEnding>.Instance.Fin.Show();
+			UIEnding.Instance.Fin.Show();
 		}
 
 		public void Update() {
@@ -165,7 +165,7 @@ namespace Dalsatix {
 			// fade finishes.
 			AudioManager.Instance.FadeOutBGM(0.5f, null);
 
-			SingletonBehaviour<UIEnding>.Instance.ScreenFader.FadeOut(1f, () => {
+			UIEnding.Instance.ScreenFader.FadeOut(1f, () => {
 				Application.LoadLevel(sceneName);
 			});
 		}

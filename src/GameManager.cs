@@ -50,9 +50,9 @@ namespace Dalsatix
 
 		public void Start()
 		{
-			SingletonBehaviour<CameraManager>.Instance.Init();
-			SingletonBehaviour<UIGameHUD>.Instance.AttachTo(SingletonBehaviour<CameraManager>.Instance.CamTr, SingletonBehaviour<CameraManager>.Instance.Cam);
-			SingletonBehaviour<Player>.Instance.Hands.AttachTo(SingletonBehaviour<CameraManager>.Instance.CamTr);
+			CameraManager.Instance.Init();
+			UIGameHUD.Instance.AttachTo(CameraManager.Instance.CamTr, CameraManager.Instance.Cam);
+			Player.Instance.Hands.AttachTo(CameraManager.Instance.CamTr);
 
 			StartCoroutine(startCoroutine());
 		}
@@ -66,10 +66,10 @@ namespace Dalsatix
 			yield return new WaitForEndOfFrame();
 			// Calibration waits for three end-of-frame yields, and the stage starts one frame
 			// after it.
-			SingletonBehaviour<CameraManager>.Instance.CalibrateGyro();
+			CameraManager.Instance.CalibrateGyro();
 			yield return new WaitForEndOfFrame();
 			startStage();
-			SingletonBehaviour<UIGameHUD>.Instance.Blinker.OpenEyes(null);
+			UIGameHUD.Instance.Blinker.OpenEyes(null);
 		}
 
 		private void initializeAudio()
@@ -113,16 +113,16 @@ namespace Dalsatix
 		{
 			switch (stage) {
 			case Stage.Entrance:
-				SingletonBehaviour<EntranceRunner>.Instance.StartStage();
+				EntranceRunner.Instance.StartStage();
 				break;
 			case Stage.Stage1:
-				SingletonBehaviour<Stage1Runner>.Instance.StartStage();
+				Stage1Runner.Instance.StartStage();
 				break;
 			case Stage.Stage2:
-				SingletonBehaviour<Stage2Runner>.Instance.StartStage();
+				Stage2Runner.Instance.StartStage();
 				break;
 			case Stage.Stage3:
-				SingletonBehaviour<Stage3Runner>.Instance.StartStage();
+				Stage3Runner.Instance.StartStage();
 				break;
 			}
 		}
@@ -131,16 +131,16 @@ namespace Dalsatix
 		{
 			switch (stage) {
 			case Stage.Entrance:
-				SingletonBehaviour<EntranceRunner>.Instance.Intro();
+				EntranceRunner.Instance.Intro();
 				break;
 			case Stage.Stage1:
-				SingletonBehaviour<Stage1Runner>.Instance.Intro();
+				Stage1Runner.Instance.Intro();
 				break;
 			case Stage.Stage2:
-				SingletonBehaviour<Stage2Runner>.Instance.Intro();
+				Stage2Runner.Instance.Intro();
 				break;
 			case Stage.Stage3:
-				SingletonBehaviour<Stage3Runner>.Instance.Intro();
+				Stage3Runner.Instance.Intro();
 				break;
 			}
 		}
@@ -157,7 +157,7 @@ namespace Dalsatix
 		public void StageClear(Action onComplete)
 		{
 			AudioManager.Instance.Play2DSE("hs_se_stageclear", 0);
-			SingletonBehaviour<UIGameHUD>.Instance.StageClear.Show(onComplete);
+			UIGameHUD.Instance.StageClear.Show(onComplete);
 		}
 
 		public void SaveClearedStage()
@@ -178,7 +178,7 @@ namespace Dalsatix
 
 			GameState = State.GameOver;
 			Dalsatix.GameOver.RetryStage = stage;
-			SingletonBehaviour<UIGameHUD>.Instance.PlayerDead.Show();
+			UIGameHUD.Instance.PlayerDead.Show();
 		}
 
 		public bool IsUpdatable()
@@ -200,7 +200,7 @@ namespace Dalsatix
 			if (GameState.Equals(State.IntroWait)) {
 				if (stage.Equals(Stage.Entrance)) {
 					// タイトル画面の場合には赤いocrを見たらOK
-					Ray ray = new Ray(SingletonBehaviour<CameraManager>.Instance.CamTr.position, SingletonBehaviour<CameraManager>.Instance.CamTr.forward);
+					Ray ray = new Ray(CameraManager.Instance.CamTr.position, CameraManager.Instance.CamTr.forward);
 					// The mask holds only the IntroTrigger layer, checked up to 1000 units along
 					// the camera's gaze.
 					int layer = 1 << LayerMask.NameToLayer("IntroTrigger");
@@ -221,9 +221,9 @@ namespace Dalsatix
 			// Skipped after GameOver because of the earlier return.
 			if (Paused) {
 				// Pause → Gameを終了して次の画面に戻る
-				if (SingletonBehaviour<SwipeManager>.Instance.SwipedLeft) {
+				if (SwipeManager.Instance.SwipedLeft) {
 					ToTitleScene();
-				} else if (SingletonBehaviour<SwipeManager>.Instance.SwipedRight || Input.GetKeyDown(KeyCode.Escape)) {
+				} else if (SwipeManager.Instance.SwipedRight || Input.GetKeyDown(KeyCode.Escape)) {
 					Pause(false);
 				}
 			}
@@ -239,11 +239,11 @@ namespace Dalsatix
 			if (Paused) {
 				// Clears the player's selection so that no lock-on survives the pause; timeScale 0
 				// then freezes everything driven by scaled deltaTime.
-				SingletonBehaviour<Player>.Instance.ClearSelection(false);
-				SingletonBehaviour<UIGameHUD>.Instance.Pause.Show();
+				Player.Instance.ClearSelection(false);
+				UIGameHUD.Instance.Pause.Show();
 				Time.timeScale = 0;
 			} else {
-				SingletonBehaviour<UIGameHUD>.Instance.Pause.Hide();
+				UIGameHUD.Instance.Pause.Hide();
 				Time.timeScale = 1.0f;
 			}
 		}
@@ -286,7 +286,7 @@ namespace Dalsatix
 		{
 			// timeScale is global and survives a scene load, so it is reset to 1 just before
 			// loading in case a pause left it at 0.
-			SingletonBehaviour<UIGameHUD>.Instance.Blinker.CloseEyes(()=>{
+			UIGameHUD.Instance.Blinker.CloseEyes(()=>{
 				// スキップモード用にならすの止める
 				Time.timeScale = 1;
 				Application.LoadLevel(sceneName);

@@ -44,7 +44,7 @@ namespace Dalsatix {
 		}
 	
 		public void Update() {		
-			if (interactable && SingletonBehaviour<UIGameOver>.Instance.Reticle.IsShowing) {
+			if (interactable && UIGameOver.Instance.Reticle.IsShowing) {
 				RefreshObjectSelection();
 			}
 			
@@ -54,11 +54,11 @@ namespace Dalsatix {
 					return;
 				}
 				
-				if (SingletonBehaviour<UIGameOver>.Instance.Reticle.IsLockedOn) {
+				if (UIGameOver.Instance.Reticle.IsLockedOn) {
 					objectLockOnSecs += Time.deltaTime;
 					if (objectLockOnSecs >= selectedObject.LockOnDurationSecs) {
 						AudioManager.Instance.Play2DSE("hs_se_target");	
-						SingletonBehaviour<UIGameOver>.Instance.Reticle.Confirm();
+						UIGameOver.Instance.Reticle.Confirm();
 						selectedObject.Activate();
 						ClearSelection();
 					}
@@ -87,7 +87,7 @@ namespace Dalsatix {
 		}
 		
 		public void SelectObject(InteractableObject interactableObject) {
-			SingletonBehaviour<UIGameOver>.Instance.Reticle.LockOn(interactableObject.LockOnDurationSecs);
+			UIGameOver.Instance.Reticle.LockOn(interactableObject.LockOnDurationSecs);
 			this.selectedObject = interactableObject;
 			this.selectedObject.LockOn();
 			this.objectLockOnSecs = 0;
@@ -98,7 +98,7 @@ namespace Dalsatix {
 				return;
 			}
 			
-			SingletonBehaviour<UIGameOver>.Instance.Reticle.LockOff();
+			UIGameOver.Instance.Reticle.LockOff();
 			selectedObject.LockOff();
 			selectedObject = null;
 			objectLockOnSecs = 0f;
@@ -110,9 +110,9 @@ namespace Dalsatix {
 			}
 			
 			if (interactable) {
-				SingletonBehaviour<UIGameOver>.Instance.Reticle.Show();
+				UIGameOver.Instance.Reticle.Show();
 			} else {
-				SingletonBehaviour<UIGameOver>.Instance.Reticle.Hide();
+				UIGameOver.Instance.Reticle.Hide();
 			}
 			
 			this.interactable = interactable;
@@ -138,7 +138,7 @@ namespace Dalsatix {
 		
 		public void LoadScene(string sceneName) {
 			AudioManager.Instance.FadeOutBGM(0.3f);
-			SingletonBehaviour<UIGameOver>.Instance.Blinker.CloseEyes(() => {
+			UIGameOver.Instance.Blinker.CloseEyes(() => {
 				Application.LoadLevel(sceneName);
 			});
 		}

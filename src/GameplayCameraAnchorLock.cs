@@ -8,7 +8,7 @@ namespace Dalsatix {
 		const float HEIGHT_OFFSET = 1.7f;
 
 		public void Start() {
-			transform.position = SingletonBehaviour<Player>.Instance.RootTr.position + Vector3.up * HEIGHT_OFFSET;
+			transform.position = Player.Instance.RootTr.position + Vector3.up * HEIGHT_OFFSET;
 		}
 	}
 }

@@ -84,7 +84,7 @@ namespace Dalsatix
         {
             this.onDead = onDead;
             Activate();
-            SingletonBehaviour<UIGameHUD>.Instance.EnemyPositionIndicator.Register(rootTr, shouldShowPositionIndicator);
+            UIGameHUD.Instance.EnemyPositionIndicator.Register(rootTr, shouldShowPositionIndicator);
         }
 
         protected override void registerToAnimatorBehaviours()
@@ -97,14 +97,14 @@ namespace Dalsatix
         {
             if (!IsInAttackState) return false;
             if (attackedForWarning) return false;
-            Vector3 camViewportP = SingletonBehaviour<CameraManager>.Instance.Cam.WorldToViewportPoint(rootTr.position);
+            Vector3 camViewportP = CameraManager.Instance.Cam.WorldToViewportPoint(rootTr.position);
             if (camViewportP.x >= 0f && camViewportP.x <= 1f && camViewportP.y >= 0f && camViewportP.y <= 1f && camViewportP.z >= 0f) return false;
             return true;
         }
 
         public void Update()
         {
-            if (SingletonBehaviour<GameManager>.Instance.Paused) { return; }
+            if (GameManager.Instance.Paused) { return; }
 
             switch (state)
             {
@@ -129,13 +129,13 @@ namespace Dalsatix
                         if (remainingLeaps > 0) { Idle(); }
                         else
                         {
-                            if (!SingletonBehaviour<GameManager>.Instance.IsUpdatable())
+                            if (!GameManager.Instance.IsUpdatable())
                             {
                                 Idle();
                                 break;
                             }
                             int rand = UnityEngine.Random.Range(0, 100);
-                            if (rand < attackChance && !SingletonBehaviour<Stage2Runner>.Instance.IsAnyEnemyAttacking())
+                            if (rand < attackChance && !Stage2Runner.Instance.IsAnyEnemyAttacking())
                             {
                                 PreAttackRise();
                             }
@@ -230,7 +230,7 @@ namespace Dalsatix
         public void CloseIn()
         {
             state = State.AttackClosingIn;
-            destinationPosition = SingletonBehaviour<CameraManager>.Instance.CamTr.position + (rootTr.position - SingletonBehaviour<CameraManager>.Instance.CamTr.position).normalized * 3f;
+            destinationPosition = CameraManager.Instance.CamTr.position + (rootTr.position - CameraManager.Instance.CamTr.position).normalized * 3f;
         }
 
         public void Attack()
@@ -277,7 +277,7 @@ namespace Dalsatix
         public void DieFinished()
         {
             AudioManager.Instance.Play3DSE(audioSourceDeath, 0f);
-            SingletonBehaviour<EffectManager>.Instance.PlayEffect("Enemy_Destroy", rootTr.position);
+            EffectManager.Instance.PlayEffect("Enemy_Destroy", rootTr.position);
             fadeHelper.Fade(Destroy);
         }
 
@@ -319,7 +319,7 @@ namespace Dalsatix
 
         private void standIdle()
         {
-            Vector3 playerPos = SingletonBehaviour<Player>.Instance.RootTr.position;
+            Vector3 playerPos = Player.Instance.RootTr.position;
             playerPos.y = rootTr.position.y;
             smoothToDirection((playerPos - rootTr.position).normalized);
             secs += Time.deltaTime;
@@ -376,7 +376,7 @@ namespace Dalsatix
             Vector3 direction = (destinationPosition - rootTr.position).normalized;
             if (lookAtPlayerPosition)
             {
-                smoothToDirection((SingletonBehaviour<CameraManager>.Instance.CamTr.position - rootTr.position).normalized);
+                smoothToDirection((CameraManager.Instance.CamTr.position - rootTr.position).normalized);
             }
             float similarity = RiseSpeed * Time.deltaTime;
             Vector3 velocity = direction * similarity;
@@ -454,7 +454,7 @@ namespace Dalsatix
                 currentNode.Occupied = false;
             }
             AudioManager.Instance.Play2DSE("hs_se_pattack", 0f);
-            SingletonBehaviour<EffectManager>.Instance.PlayEffect("EF_Staff_Hit", rootTr.position + torsoOffset);
+            EffectManager.Instance.PlayEffect("EF_Staff_Hit", rootTr.position + torsoOffset);
             Die();
         }
 
@@ -464,7 +464,7 @@ namespace Dalsatix
             {
                 case "Attack":
                     attackedForWarning = true;
-                    SingletonBehaviour<Player>.Instance.Hit(rootTr.position);
+                    Player.Instance.Hit(rootTr.position);
                     break;
             }
         }

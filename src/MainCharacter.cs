@@ -28,7 +28,7 @@ namespace Dalsatix {
 		public void AnimationEvent(string eventName) {
 			switch (eventName) {
 				case "GrabStaff":
-					SingletonBehaviour<Stage1Runner>.Instance.StaffGrabbed();
+					Stage1Runner.Instance.StaffGrabbed();
 					break;
 			}
 		}

@@ -25,7 +25,7 @@ namespace Dalsatix {
 		
 		public void Init() {
 			Health = MAX_HEALTH;
-			SingletonBehaviour<UIGameHUD>.Instance.Health.SetHealth(this.Health);
+			UIGameHUD.Instance.Health.SetHealth(this.Health);
 		}
 	
 		private InteractableObject selectedObject;
@@ -35,12 +35,12 @@ namespace Dalsatix {
 		private bool selectionForceCanceled;
 		
 		public void Update() {
-			if ((SingletonBehaviour<GameManager>.Instance.GameState.Equals(GameManager.State.GameOver))
-				|| (SingletonBehaviour<GameManager>.Instance.Paused)) {
+			if ((GameManager.Instance.GameState.Equals(GameManager.State.GameOver))
+				|| (GameManager.Instance.Paused)) {
 				return;
 			}
 			
-			if (interactable && SingletonBehaviour<UIGameHUD>.Instance.Reticle.IsShowing) {
+			if (interactable && UIGameHUD.Instance.Reticle.IsShowing) {
 				RefreshObjectSelection();
 			}
 	
@@ -50,10 +50,10 @@ namespace Dalsatix {
 					return;
 				}
 				
-				if (SingletonBehaviour<UIGameHUD>.Instance.Reticle.IsLockedOn) {
+				if (UIGameHUD.Instance.Reticle.IsLockedOn) {
 					objectLockOnSecs += Time.deltaTime;
 					if (objectLockOnSecs >= selectedObject.LockOnDurationSecs) {
-						SingletonBehaviour<UIGameHUD>.Instance.Reticle.Confirm();
+						UIGameHUD.Instance.Reticle.Confirm();
 						if(Hands.Showing){
 							Hands.AttackAnim();
 							Hands.Staff.Flash();
@@ -64,14 +64,14 @@ namespace Dalsatix {
 					}
 				}
 			} else {
-				if (SingletonBehaviour<UIGameHUD>.Instance.Reticle.IsLockedOn) {
-					SingletonBehaviour<UIGameHUD>.Instance.Reticle.LockOff();
+				if (UIGameHUD.Instance.Reticle.IsLockedOn) {
+					UIGameHUD.Instance.Reticle.LockOff();
 				}
 			}
 		}
 		
 		public void RefreshObjectSelection() {
-			Ray ray = new Ray(SingletonBehaviour<CameraManager>.Instance.CamTr.position, SingletonBehaviour<CameraManager>.Instance.CamTr.forward);
+			Ray ray = new Ray(CameraManager.Instance.CamTr.position, CameraManager.Instance.CamTr.forward);
 			int layerBitMask = 1 << LayerMask.NameToLayer("InteractableObject") | 1 << LayerMask.NameToLayer("BlockReticle");
 			RaycastHit hitInfo;
 			if (Physics.Raycast(ray, out hitInfo, 1000f, layerBitMask)) {
@@ -101,7 +101,7 @@ namespace Dalsatix {
 		}
 		
 		public void SelectObject(InteractableObject interactableObject) {
-			SingletonBehaviour<UIGameHUD>.Instance.Reticle.LockOn(interactableObject.LockOnDurationSecs);
+			UIGameHUD.Instance.Reticle.LockOn(interactableObject.LockOnDurationSecs);
 			if(Hands.Showing){
 				Hands.SetAimimgAnim(true);
 				Hands.Staff.Glow();
@@ -123,7 +123,7 @@ namespace Dalsatix {
 				Hands.SetAimimgAnim(false);
 				Hands.Staff.Dim();
 			}
-			SingletonBehaviour<UIGameHUD>.Instance.Reticle.LockOff();
+			UIGameHUD.Instance.Reticle.LockOff();
 			selectedObject.LockOff();
 			selectedObject = null;
 			objectLockOnSecs = 0;
@@ -135,10 +135,10 @@ namespace Dalsatix {
 			}
 			
 			if (interactable) {
-				SingletonBehaviour<UIGameHUD>.Instance.Reticle.Show();
+				UIGameHUD.Instance.Reticle.Show();
 			} else {
 				this.ClearSelection(false);
-				SingletonBehaviour<UIGameHUD>.Instance.Reticle.Hide();
+				UIGameHUD.Instance.Reticle.Hide();
 			}
 			this.interactable = interactable;
 			ResetFlags();
@@ -149,7 +149,7 @@ namespace Dalsatix {
 		}
 		
 		public void Hit(Vector3 position) {
-			if (!SingletonBehaviour<GameManager>.Instance.IsUpdatable()) {
+			if (!GameManager.Instance.IsUpdatable()) {
 				return;
 			}
 			
@@ -161,21 +161,21 @@ namespace Dalsatix {
 			
 			this.Health -= 1;
 			this.ClearSelection(true);
-			SingletonBehaviour<UIGameHUD>.Instance.DamageDirectionIndicator.AddDamage(position);
-			SingletonBehaviour<UIGameHUD>.Instance.Health.SetHealth(this.Health);
+			UIGameHUD.Instance.DamageDirectionIndicator.AddDamage(position);
+			UIGameHUD.Instance.Health.SetHealth(this.Health);
 			
 			if(Hands.Showing)
 				Hands.Staff.Damage(this.Health);
 			
 			if (this.Health <= 0) {
-				SingletonBehaviour<GameManager>.Instance.GameOver();
+				GameManager.Instance.GameOver();
 			}
 		}
 		
 		public void ToFirstPerson(bool showHands, bool hideTarsier) {
 			if(showHands) Hands.Show();
 			this.HideCharacters(hideTarsier);
-			this.Tarsier.SetLookAtTarget(SingletonBehaviour<CameraManager>.Instance.CamTr);
+			this.Tarsier.SetLookAtTarget(CameraManager.Instance.CamTr);
 			this.Tarsier.SetLookingAt(true);
 		}
 		
@@ -183,7 +183,7 @@ namespace Dalsatix {
 			this.SetInteractable(false);
 			this.Hands.Hide();
 			this.ShowCharacters();
-			SingletonBehaviour<UIGameHUD>.Instance.Health.Hide();
+			UIGameHUD.Instance.Health.Hide();
 			
 			this.Tarsier.SetLookingAt(false);
 		}

@@ -45,11 +45,11 @@ namespace Dalsatix
         public override void Init(Action<Enemy> onDead)
         {
             this.onDead = onDead;
-            Vector3 playerPos = SingletonBehaviour<Player>.Instance.RootTr.position;
+            Vector3 playerPos = Player.Instance.RootTr.position;
             playerPos.y = rootTr.position.y;
             rootTr.rotation = Quaternion.LookRotation((playerPos - rootTr.position).normalized);
             target.Enable();
-            SingletonBehaviour<UIGameHUD>.Instance.EnemyPositionIndicator.Register(rootTr, shouldShowPositionIndicator);
+            UIGameHUD.Instance.EnemyPositionIndicator.Register(rootTr, shouldShowPositionIndicator);
         }
 
         public void SetDropDestinationPosition(Vector3 position)
@@ -66,14 +66,14 @@ namespace Dalsatix
         private bool shouldShowPositionIndicator()
         {
             if (!state.Equals(State.Dropping) && !state.Equals(State.Hovering)) return false;
-            Vector3 camViewportP = SingletonBehaviour<CameraManager>.Instance.Cam.WorldToViewportPoint(rootTr.position);
+            Vector3 camViewportP = CameraManager.Instance.Cam.WorldToViewportPoint(rootTr.position);
             if (camViewportP.x >= 0f && camViewportP.x <= 1f && camViewportP.y >= 0f && camViewportP.y <= 1f && camViewportP.z >= 0f) return false;
             return true;
         }
 
         public void Update()
         {
-            if (SingletonBehaviour<GameManager>.Instance.Paused) { return; }
+            if (GameManager.Instance.Paused) { return; }
 
             switch (state)
             {
@@ -91,7 +91,7 @@ namespace Dalsatix
                 case State.Charging:
                     if (moveTowardDestination(destinationPosition, ChargeSpeed, true))
                     {
-                        SingletonBehaviour<Player>.Instance.Hit(rootTr.position);
+                        Player.Instance.Hit(rootTr.position);
                         Die();
                     }
                     break;
@@ -111,7 +111,7 @@ namespace Dalsatix
         public void Charge()
         {
             AudioManager.Instance.Play3DSE(audioSourceCharge, 0f);
-            destinationPosition = SingletonBehaviour<CameraManager>.Instance.CamTr.position + (rootTr.position - SingletonBehaviour<CameraManager>.Instance.CamTr.position).normalized * 1f;
+            destinationPosition = CameraManager.Instance.CamTr.position + (rootTr.position - CameraManager.Instance.CamTr.position).normalized * 1f;
             state = State.Charging;
         }
 
@@ -119,7 +119,7 @@ namespace Dalsatix
         {
             if (state.Equals(State.Dead)) return;
             AudioManager.Instance.Play3DSE(audioSourceDeath, 0f);
-            SingletonBehaviour<EffectManager>.Instance.PlayEffect("EF_BlockBreak", rootTr.position);
+            EffectManager.Instance.PlayEffect("EF_BlockBreak", rootTr.position);
             state = State.Dead;
             target.Disable();
             Destroy();
@@ -158,7 +158,7 @@ namespace Dalsatix
             Vector3 direction = (destinationPosition - rootTr.position).normalized;
             if (lookAtPlayerPosition)
             {
-                smoothToDirection((SingletonBehaviour<CameraManager>.Instance.CamTr.position - rootTr.position).normalized);
+                smoothToDirection((CameraManager.Instance.CamTr.position - rootTr.position).normalized);
             }
             float similarity = speed * Time.deltaTime;
             Vector3 velocity = direction * similarity;
@@ -179,7 +179,7 @@ namespace Dalsatix
         public override void Hit()
         {
             AudioManager.Instance.Play2DSE("hs_se_pattack", 0f);
-            SingletonBehaviour<EffectManager>.Instance.PlayEffect("EF_Staff_Hit", rootTr.position);
+            EffectManager.Instance.PlayEffect("EF_Staff_Hit", rootTr.position);
             Die();
         }
     }

@@ -71,7 +71,7 @@ namespace Dalsatix {
 		}
 		
 		public void OnEnemyDead(Enemy e) {
-			if (!SingletonBehaviour<GameManager>.Instance.IsUpdatable()) {
+			if (!GameManager.Instance.IsUpdatable()) {
 				return;
 			}
 			
@@ -111,7 +111,7 @@ namespace Dalsatix {
 		}
 		
 		private void finish() {
-			if (!SingletonBehaviour<GameManager>.Instance.IsUpdatable()) {
+			if (!GameManager.Instance.IsUpdatable()) {
 				return;
 			}
 			GameManager.Instance.SaveClearedStage();

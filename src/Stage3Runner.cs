@@ -49,7 +49,7 @@ namespace Dalsatix {
 		}
 		
 		private void finish() {
-			if (!SingletonBehaviour<GameManager>.Instance.IsUpdatable()) {
+			if (!GameManager.Instance.IsUpdatable()) {
 				return;
 			}
 			GameManager.Instance.SaveClearedStage();

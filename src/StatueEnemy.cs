@@ -41,7 +41,7 @@ namespace Dalsatix
             destinationPosition = pathNodes[nextNodeIndex].position;
             SetRunningAnim(true);
             target.Enable();
-            SingletonBehaviour<UIGameHUD>.Instance.EnemyPositionIndicator.Register(rootTr, shouldShowPositionIndicator);
+            UIGameHUD.Instance.EnemyPositionIndicator.Register(rootTr, shouldShowPositionIndicator);
         }
 
         protected override void registerToAnimatorBehaviours()
@@ -54,9 +54,9 @@ namespace Dalsatix
         {
             if (attackedForWarning) return false;
             if (dead) return false;
-            float dist = (SingletonBehaviour<Player>.Instance.RootTr.position - rootTr.position).magnitude;
+            float dist = (Player.Instance.RootTr.position - rootTr.position).magnitude;
             if (dist > 10f) return false;
-            Vector3 camViewportP = SingletonBehaviour<CameraManager>.Instance.Cam.WorldToViewportPoint(rootTr.position);
+            Vector3 camViewportP = CameraManager.Instance.Cam.WorldToViewportPoint(rootTr.position);
             if (camViewportP.x >= 0f && camViewportP.x <= 1f && camViewportP.y >= 0f && camViewportP.y <= 1f && camViewportP.z >= 0f) return false;
             return true;
         }
@@ -68,7 +68,7 @@ namespace Dalsatix
 
         public void Update()
         {
-            if (SingletonBehaviour<GameManager>.Instance.Paused) { return; }
+            if (GameManager.Instance.Paused) { return; }
 
             if (isMoving)
             {
@@ -82,7 +82,7 @@ namespace Dalsatix
                     else if (!closingIn)
                     {
                         closingIn = true;
-                        destinationPosition = SingletonBehaviour<Player>.Instance.RootTr.position + (rootTr.position - SingletonBehaviour<Player>.Instance.RootTr.position).normalized * 3f;
+                        destinationPosition = Player.Instance.RootTr.position + (rootTr.position - Player.Instance.RootTr.position).normalized * 3f;
                     }
                     else
                     {
@@ -109,7 +109,7 @@ namespace Dalsatix
         public void DieFinished()
         {
             Vector3 effPos = rootTr.position + Vector3.up * 0.3f + rootTr.forward * -2f;
-            SingletonBehaviour<EffectManager>.Instance.PlayEffect("Enemy_Destroy", effPos);
+            EffectManager.Instance.PlayEffect("Enemy_Destroy", effPos);
             AudioManager.Instance.Play3DSE(audioSourceDeath, 0f);
             fadeHelper.Fade(Destroy);
         }
@@ -158,7 +158,7 @@ namespace Dalsatix
         {
             DisableTarget();
             AudioManager.Instance.Play2DSE("hs_se_pattack", 0f);
-            SingletonBehaviour<EffectManager>.Instance.PlayEffect("EF_Staff_Hit", rootTr.position + Vector3.up * 1f);
+            EffectManager.Instance.PlayEffect("EF_Staff_Hit", rootTr.position + Vector3.up * 1f);
             DieAnim();
             dead = true;
         }
@@ -176,7 +176,7 @@ namespace Dalsatix
                     attackedForWarning = true;
                     if (!dead)
                     {
-                        SingletonBehaviour<Player>.Instance.Hit(rootTr.position);
+                        Player.Instance.Hit(rootTr.position);
                     }
                     break;
             }

@@ -100,8 +100,8 @@ namespace Dalsatix {
 		void OnAnimatorIK() {
 			if (lookingAt) {
 				//dot으로 해도 해도 됨
-				var dir = (RootTr.position - SingletonBehaviour<CameraManager>.Instance.CamTr.position).normalized;
-				var deg = Vector3.Angle(SingletonBehaviour<CameraManager>.Instance.CamTr.forward, dir);
+				var dir = (RootTr.position - CameraManager.Instance.CamTr.position).normalized;
+				var deg = Vector3.Angle(CameraManager.Instance.CamTr.forward, dir);
 
 				// The tarsier turns its head only while it lies within 12.5 degrees of the
 				// camera's forward direction; otherwise the weight eases back toward zero.
