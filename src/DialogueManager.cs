@@ -1,7 +1,7 @@
 /*
  * Parses the DialogueChain text resource once in Awake into named chains of avatar, text and
  * seconds. PlayDialogueChain shows each piece of a chain in turn on the UIDialogue component and
- * then calls back. SetUIDialgoueComponent must be called before any chain plays.
+ * then calls back. SetUIDialogueComponent must be called before any chain plays.
  */
 using UnityEngine;
 using System;
@@ -63,7 +63,7 @@ namespace Dalsatix {
 			dialogueChains.Add(key, list.ToArray());
 		}
 
-		public void SetUIDialgoueComponent(UIDialogue dialogueComponent) {
+		public void SetUIDialogueComponent(UIDialogue dialogueComponent) {
 			this.dialogueComponent = dialogueComponent;
 		}
 

@@ -18,7 +18,7 @@ namespace Dalsatix {
 					UIGameHUD.Instance.Blinker.Blink(() => {
 						Player.Instance.ToFirstPerson(false, false);
 						Player.Instance.SnapCharactersToAnchor(Player.Instance.RootTr);
-						Player.Instance.SnapTariserToAnchor(FPTarsierAnchor);
+						Player.Instance.SnapTarsierToAnchor(FPTarsierAnchor);
 						CameraManager.Instance.transform.position = GameplayCameraAnchor.position;
 					}, this.QuickTutorial);
 				});

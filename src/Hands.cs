@@ -33,7 +33,7 @@ namespace Dalsatix
 			Utils.AttachChild(rootTr, camTr);
 		}
 
-		public void SetAimimgAnim(bool aiming)
+		public void SetAimingAnim(bool aiming)
 		{
 			animator.SetBool(HASH_PARAM_AIMING, aiming);
 		}
@@ -41,7 +41,7 @@ namespace Dalsatix
 		public void AttackAnim()
 		{
 			animator.SetTrigger(HASH_PARAM_ATTACK_TRIGGER);
-			SetAimimgAnim(false);
+			SetAimingAnim(false);
 		}
 
 		public void Show()

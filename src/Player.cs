@@ -103,7 +103,7 @@ namespace Dalsatix {
 		public void SelectObject(InteractableObject interactableObject) {
 			UIGameHUD.Instance.Reticle.LockOn(interactableObject.LockOnDurationSecs);
 			if(Hands.Showing){
-				Hands.SetAimimgAnim(true);
+				Hands.SetAimingAnim(true);
 				Hands.Staff.Glow();
 			}
 			this.selectedObject = interactableObject;
@@ -120,7 +120,7 @@ namespace Dalsatix {
 				selectionForceCanceled = true;
 			}
 			if(Hands.Showing){
-				Hands.SetAimimgAnim(false);
+				Hands.SetAimingAnim(false);
 				Hands.Staff.Dim();
 			}
 			UIGameHUD.Instance.Reticle.LockOff();
@@ -205,7 +205,7 @@ namespace Dalsatix {
 			Tarsier.OffsetSnapToCharacterAnchor(anchor);
 		}
 		
-		public void SnapTariserToAnchor(Transform anchor) {
+		public void SnapTarsierToAnchor(Transform anchor) {
 			Tarsier.SnapToAnchor(anchor);
 		}
 		

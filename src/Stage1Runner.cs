@@ -52,7 +52,7 @@ namespace Dalsatix {
 				Player.Instance.Character.SetGrabbing(false);
 				Player.Instance.ToFirstPerson(true, false);
 				Player.Instance.SnapCharactersToAnchor(Player.Instance.RootTr);
-				Player.Instance.SnapTariserToAnchor(FPTarsierAnchor);
+				Player.Instance.SnapTarsierToAnchor(FPTarsierAnchor);
 				CameraManager.Instance.transform.position = GameplayCameraAnchor.position;
 			}, StartInteractable);
 		}

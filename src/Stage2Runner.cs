@@ -28,7 +28,7 @@ namespace Dalsatix {
 					UIGameHUD.Instance.Blinker.Blink(() => {
 						Player.Instance.ToFirstPerson(true, false);
 						Player.Instance.SnapCharactersToAnchor(Player.Instance.RootTr);
-						Player.Instance.SnapTariserToAnchor(FPTarsierAnchor);
+						Player.Instance.SnapTarsierToAnchor(FPTarsierAnchor);
 						CameraManager.Instance.transform.position = GameplayCameraAnchor.position;
 					}, this.StartInteractable);
 				});

@@ -28,12 +28,12 @@ namespace Dalsatix {
 		}
 
 		public void SnapClosed () {
-			Vector3 uppter = upperEyelid.anchoredPosition;
-			uppter.y = CLOSED_POS_Y;
+			Vector3 upper = upperEyelid.anchoredPosition;
+			upper.y = CLOSED_POS_Y;
 			Vector3 lower = lowerEyelid.anchoredPosition;
 			lower.y = -CLOSED_POS_Y;
 
-			upperEyelid.anchoredPosition = uppter;
+			upperEyelid.anchoredPosition = upper;
 			lowerEyelid.anchoredPosition = lower;
 
 			enableRenderers(true);

@@ -177,12 +177,12 @@ namespace Dalsatix
                 while (t < 1f)
                 {
                     t += Time.deltaTime / duration;
-                    var c0 = this.avatar.color;
-                    c0.a = Mathf.Lerp(aShow, aHide, t);
-                    this.avatar.color = c0;
-                    var aPos0 = (Vector3)this.avatar.rectTransform.anchoredPosition;
-                    aPos0.x = Mathf.Lerp(this.avatarXShow, this.avatarXHide, t);
-                    this.avatar.rectTransform.anchoredPosition = aPos0;
+                    var c = this.avatar.color;
+                    c.a = Mathf.Lerp(aShow, aHide, t);
+                    this.avatar.color = c;
+                    var aPos = (Vector3)this.avatar.rectTransform.anchoredPosition;
+                    aPos.x = Mathf.Lerp(this.avatarXShow, this.avatarXHide, t);
+                    this.avatar.rectTransform.anchoredPosition = aPos;
                     yield return null;
                 }
                 // The fade-out loop left t at or above 1, so it is reset for the fade-in phase.
@@ -194,12 +194,12 @@ namespace Dalsatix
             while (t < 1f)
             {
                 t += Time.deltaTime / duration;
-                var c0 = this.avatar.color;
-                c0.a = Mathf.Lerp(aHide, aShow, t);
-                this.avatar.color = c0;
-                var aPos0 = (Vector3)this.avatar.rectTransform.anchoredPosition;
-                aPos0.x = Mathf.Lerp(this.avatarXHide, this.avatarXShow, t);
-                this.avatar.rectTransform.anchoredPosition = aPos0;
+                var c = this.avatar.color;
+                c.a = Mathf.Lerp(aHide, aShow, t);
+                this.avatar.color = c;
+                var aPos = (Vector3)this.avatar.rectTransform.anchoredPosition;
+                aPos.x = Mathf.Lerp(this.avatarXHide, this.avatarXShow, t);
+                this.avatar.rectTransform.anchoredPosition = aPos;
                 yield return null;
             }
         }

@@ -9,7 +9,7 @@ namespace Dalsatix {
 		public UIFin Fin;
 
 		public void Awake () {
-			DialogueManager.Instance.SetUIDialgoueComponent(Dialogue);
+			DialogueManager.Instance.SetUIDialogueComponent(Dialogue);
 		}
 
 		public void AttachTo (Transform camTr, Camera cam) {

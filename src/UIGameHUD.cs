@@ -17,7 +17,7 @@ namespace Dalsatix {
 		public void Awake () {
 			RectTr = GetComponent<RectTransform>();
 
-			DialogueManager.Instance.SetUIDialgoueComponent(Dialogue);
+			DialogueManager.Instance.SetUIDialogueComponent(Dialogue);
 		}
 
 		public void AttachTo (Transform camTr, Camera cam) {
