@@ -13,8 +13,8 @@ namespace Dalsatix
 {
 	public class Door : MonoBehaviour
 	{
-		private const float ROTATION_Y_OPEN = 0;
-		private const float ROTATION_Y_CLOSED = 80;
+		private const float ROTATION_Y_CLOSED = 0;
+		private const float ROTATION_Y_OPEN = 80;
 		private const float OPEN_DURATION_SECS = 3;
 
 		public Transform Left;
@@ -41,8 +41,8 @@ namespace Dalsatix
 
 			Quaternion leftFrom = Left.localRotation;
 			Quaternion rightFrom = Right.localRotation;
-			Quaternion leftTo = Quaternion.Euler(0, -ROTATION_Y_CLOSED, 0);
-			Quaternion rightTo = Quaternion.Euler(0, ROTATION_Y_CLOSED, 0);
+			Quaternion leftTo = Quaternion.Euler(0, -ROTATION_Y_OPEN, 0);
+			Quaternion rightTo = Quaternion.Euler(0, ROTATION_Y_OPEN, 0);
 
 			float t = 0;
 			while (t < 1.0f) {
@@ -66,8 +66,8 @@ namespace Dalsatix
 
 			Quaternion leftFrom = Left.localRotation;
 			Quaternion rightFrom = Right.localRotation;
-			Quaternion leftTo = Quaternion.Euler(0, 0, 0);
-			Quaternion rightTo = Quaternion.Euler(0, 0, 0);
+			Quaternion leftTo = Quaternion.Euler(0, ROTATION_Y_CLOSED, 0);
+			Quaternion rightTo = Quaternion.Euler(0, ROTATION_Y_CLOSED, 0);
 
 			float t = 0;
 			while (t < 1.0f) {

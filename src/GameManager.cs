@@ -203,9 +203,9 @@ namespace Dalsatix
 					Ray ray = new Ray(CameraManager.Instance.CamTr.position, CameraManager.Instance.CamTr.forward);
 					// The mask holds only the IntroTrigger layer, checked up to 1000 units along
 					// the camera's gaze.
-					int layer = 1 << LayerMask.NameToLayer("IntroTrigger");
+					int layerBitMask = 1 << LayerMask.NameToLayer("IntroTrigger");
 					RaycastHit hit;
-					if (Physics.Raycast(ray, out hit, 1000, layer)) {
+					if (Physics.Raycast(ray, out hit, 1000, layerBitMask)) {
 						GameState = State.Intro;
 						stageIntro();
 					}

@@ -341,15 +341,15 @@ namespace Dalsatix
             smoothToDirection((targetPos - rootTr.position).normalized);
             if (!LeapLocomoting) return false;
             float distance = (destinationPosition - unmodifiedLeapPosition).magnitude;
-            float similarity = LeapSpeed * Time.deltaTime;
-            Vector3 delta = direction * similarity;
+            float step = LeapSpeed * Time.deltaTime;
+            Vector3 delta = direction * step;
             unmodifiedLeapPosition += delta;
             distance = (destinationPosition - unmodifiedLeapPosition).magnitude;
             float remaining = distance / totalLeapDistance;
             float yOffset = LeapYOffset * Mathf.Sin(Mathf.PI * remaining);
             rootTr.position = unmodifiedLeapPosition + Vector3.up * yOffset;
             distance = (destinationPosition - unmodifiedLeapPosition).magnitude;
-            return distance <= similarity;
+            return distance <= step;
         }
 
         private bool flyTowardDestination(Vector3 destinationPosition, float speed, bool lookAtFlatY)
@@ -365,10 +365,10 @@ namespace Dalsatix
             {
                 smoothToDirection(direction);
             }
-            float similarity = speed * Time.deltaTime;
-            Vector3 velocity = direction * similarity;
+            float step = speed * Time.deltaTime;
+            Vector3 velocity = direction * step;
             rootTr.position += velocity;
-            return (destinationPosition - rootTr.position).magnitude <= similarity;
+            return (destinationPosition - rootTr.position).magnitude <= step;
         }
 
         private bool riseTowardDestination(Vector3 destinationPosition, bool lookAtPlayerPosition)
@@ -378,10 +378,10 @@ namespace Dalsatix
             {
                 smoothToDirection((CameraManager.Instance.CamTr.position - rootTr.position).normalized);
             }
-            float similarity = RiseSpeed * Time.deltaTime;
-            Vector3 velocity = direction * similarity;
+            float step = RiseSpeed * Time.deltaTime;
+            Vector3 velocity = direction * step;
             rootTr.position += velocity;
-            return (destinationPosition - rootTr.position).magnitude <= similarity;
+            return (destinationPosition - rootTr.position).magnitude <= step;
         }
 
         private void setRemainingLeaps()

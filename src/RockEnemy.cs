@@ -160,10 +160,10 @@ namespace Dalsatix
             {
                 smoothToDirection((CameraManager.Instance.CamTr.position - rootTr.position).normalized);
             }
-            float similarity = speed * Time.deltaTime;
-            Vector3 velocity = direction * similarity;
+            float step = speed * Time.deltaTime;
+            Vector3 velocity = direction * step;
             rootTr.position += velocity;
-            return (destinationPosition - rootTr.position).magnitude <= similarity;
+            return (destinationPosition - rootTr.position).magnitude <= step;
         }
 
         private void smoothToDirection(Vector3 direction)

@@ -138,10 +138,10 @@ namespace Dalsatix
         {
             Vector3 direction = (destinationPosition - rootTr.position).normalized;
             smoothToDirection((destinationPosition - rootTr.position).normalized);
-            float similarity = MovementSpeed * Time.deltaTime;
-            Vector3 velocity = direction * similarity;
+            float step = MovementSpeed * Time.deltaTime;
+            Vector3 velocity = direction * step;
             rootTr.position += velocity;
-            return (destinationPosition - rootTr.position).magnitude <= similarity;
+            return (destinationPosition - rootTr.position).magnitude <= step;
         }
 
         private void smoothToDirection(Vector3 direction)

@@ -46,8 +46,8 @@ namespace Dalsatix
         private float windowXShow;
         private float avatarXHide;
         private float avatarXShow;
-        private float textXHide;
-        private float textXShow;
+        private float textYHide;
+        private float textYShow;
         private static System.Collections.Generic.Dictionary<string, int> dm;
         public void Awake()
         {
@@ -61,7 +61,7 @@ namespace Dalsatix
             // reads already see Awake-time resizing such as UIMonoModeEnlarger's.
             this.windowXShow = this.window.rectTransform.anchoredPosition.x;
             this.avatarXShow = this.avatar.rectTransform.anchoredPosition.x;
-            this.textXShow = this.text.rectTransform.anchoredPosition.y;
+            this.textYShow = this.text.rectTransform.anchoredPosition.y;
             this.avatarName = string.Empty;
             // Fully transparent until the first SetAvatar fades a portrait in.
             this.avatar.color = new Color(1, 1, 1, 0);
@@ -72,13 +72,13 @@ namespace Dalsatix
             {
                 this.windowXHide = this.windowXShow + 30f;
                 this.avatarXHide = this.avatarXShow + 20f;
-                this.textXHide = this.textXShow - 15f;
+                this.textYHide = this.textYShow - 15f;
             }
             else
             {
                 this.windowXHide = this.windowXShow + 43.5f;
                 this.avatarXHide = this.avatarXShow + 29f;
-                this.textXHide = this.textXShow - 21.75f;
+                this.textYHide = this.textYShow - 21.75f;
             }
             this.gameObject.SetActive(false);
         }
@@ -218,7 +218,7 @@ namespace Dalsatix
                 c.a = Mathf.Lerp(0, 1, t);
                 this.text.color = c;
                 var aPos = (Vector3)this.text.rectTransform.anchoredPosition;
-                aPos.y = Mathf.Lerp(this.textXHide, this.textXShow, t);
+                aPos.y = Mathf.Lerp(this.textYHide, this.textYShow, t);
                 this.text.rectTransform.anchoredPosition = aPos;
                 yield return null;
             }
