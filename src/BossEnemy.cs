@@ -307,7 +307,7 @@ namespace Dalsatix
         public void DamageAnim(int location)
         {
             // trigger
-            animator.SetFloat(HASH_PARAM_DAMAGE_LOCATION, (float) location);
+            animator.SetFloat(HASH_PARAM_DAMAGE_LOCATION, location);
             animator.SetTrigger(HASH_PARAM_DAMAGE_TRIGGER);
         }
 

@@ -164,7 +164,7 @@ namespace Dalsatix
 		{
 			// Keeps the furthest stage: with Stage2 saved, clearing Stage1 compares 1 > 2 and
 			// leaves Stage2 in place. A new game saves whatever stage was cleared.
-			if (Persistence.IsNewGame() || (int)stage > (int)Persistence.ClearedStage) {
+			if (Persistence.IsNewGame() || stage > Persistence.ClearedStage) {
 				Persistence.ClearedStage = stage;
 			}
 		}

@@ -13,7 +13,7 @@ namespace Dalsatix {
 						string prefabPath = "Prefabs/" + className;
 						GameObject prefab = Resources.Load<GameObject>(prefabPath);
 						if (prefab) {
-							GameObject go = Object.Instantiate(prefab) as GameObject;
+							GameObject go = Object.Instantiate(prefab);
 							instance = go.GetComponent<T>();
 						} else {
 							GameObject go = new GameObject(className);

@@ -78,7 +78,7 @@ namespace Dalsatix
 		public void Damage(int health)
 		{
 			animator.SetTrigger(HASH_PARAM_DAMAGE_TRIGGER);
-			animator.SetFloat(HASH_PARAM_HEALTH, (float)health);
+			animator.SetFloat(HASH_PARAM_HEALTH, health);
 		}
 
 		public void Flash()

@@ -62,9 +62,7 @@ namespace Dalsatix {
 				angle = 360 - angle;
 			}
 
-			Vector3 rot = new Vector3(0, 0, angle);
-			Quaternion rotation = Quaternion.Euler(rot);
-			parentTr.localRotation = rotation;
+			parentTr.localRotation = Quaternion.Euler(0, 0, angle);
 		}
 
 		public void SetDamagePosition (Vector3 worldPosition) {

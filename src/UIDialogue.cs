@@ -48,7 +48,6 @@ namespace Dalsatix
         private float avatarXShow;
         private float textYHide;
         private float textYShow;
-        private static System.Collections.Generic.Dictionary<string, int> dm;
         public void Awake()
         {
             this.window = this.GetComponent<Image>();
@@ -144,7 +143,7 @@ namespace Dalsatix
             var aTo = show ? 1f : 0f;
             while (t < 1)
             {
-                t += Time.deltaTime / TEXT_CHANGE_DURATION_SECS;
+                t += Time.deltaTime / WINDOW_TRANSITION_DURATION_SECS;
                 var c = this.window.color;
                 c.a = Mathf.Lerp(aFrom, aTo, t);
                 this.window.color = c;
@@ -153,7 +152,7 @@ namespace Dalsatix
                     this.avatar.color = c;
                     this.text.color = c;
                 }
-                var aPos = (Vector3)this.window.rectTransform.anchoredPosition;
+                var aPos = this.window.rectTransform.anchoredPosition;
                 aPos.x = Mathf.Lerp(xFrom, xTo, t);
                 this.window.rectTransform.anchoredPosition = aPos;
                 yield return null;
@@ -180,7 +179,7 @@ namespace Dalsatix
                     var c = this.avatar.color;
                     c.a = Mathf.Lerp(aShow, aHide, t);
                     this.avatar.color = c;
-                    var aPos = (Vector3)this.avatar.rectTransform.anchoredPosition;
+                    var aPos = this.avatar.rectTransform.anchoredPosition;
                     aPos.x = Mathf.Lerp(this.avatarXShow, this.avatarXHide, t);
                     this.avatar.rectTransform.anchoredPosition = aPos;
                     yield return null;
@@ -197,7 +196,7 @@ namespace Dalsatix
                 var c = this.avatar.color;
                 c.a = Mathf.Lerp(aHide, aShow, t);
                 this.avatar.color = c;
-                var aPos = (Vector3)this.avatar.rectTransform.anchoredPosition;
+                var aPos = this.avatar.rectTransform.anchoredPosition;
                 aPos.x = Mathf.Lerp(this.avatarXHide, this.avatarXShow, t);
                 this.avatar.rectTransform.anchoredPosition = aPos;
                 yield return null;
@@ -217,7 +216,7 @@ namespace Dalsatix
                 var c = this.text.color;
                 c.a = Mathf.Lerp(0, 1, t);
                 this.text.color = c;
-                var aPos = (Vector3)this.text.rectTransform.anchoredPosition;
+                var aPos = this.text.rectTransform.anchoredPosition;
                 aPos.y = Mathf.Lerp(this.textYHide, this.textYShow, t);
                 this.text.rectTransform.anchoredPosition = aPos;
                 yield return null;

@@ -88,9 +88,7 @@ namespace Dalsatix
             {
                 angle = 360 - angle;
             }
-            var eulerAngles = new Vector3(0, 0, angle);
-            var rot = Quaternion.Euler(eulerAngles);
-            this.parentTr.localRotation = rot;
+            this.parentTr.localRotation = Quaternion.Euler(0, 0, angle);
             // Gives the icon the HUD's own rotation so it keeps the HUD's orientation while the
             // parent turns.
             this.alertIcon.rectTransform.rotation = UIGameHUD.Instance.RectTr.rotation;

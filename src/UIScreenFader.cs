@@ -42,8 +42,7 @@ namespace Dalsatix
                 // Example: secs of 0.5 at 60 fps adds about 0.033 per frame, so the cover takes
                 // about 30 frames. Lerp clamps the overshoot.
                 t += Time.unscaledDeltaTime / secs;
-                var alpha = Mathf.Lerp(0f, 1f, t);
-                c.a = alpha;
+                c.a = Mathf.Lerp(0f, 1f, t);
                 this.fadeImage.color = c;
                 yield return null;
             }
@@ -61,8 +60,7 @@ namespace Dalsatix
             while (t < 1f)
             {
                 t += Time.unscaledDeltaTime / secs;
-                var alpha = Mathf.Lerp(1f, 0f, t);
-                c.a = alpha;
+                c.a = Mathf.Lerp(1f, 0f, t);
                 this.fadeImage.color = c;
                 yield return null;
             }
@@ -82,8 +80,7 @@ namespace Dalsatix
             while (t < 1f)
             {
                 t += Time.unscaledDeltaTime / secs;
-                var alpha = Mathf.Lerp(0f, 1f, t);
-                c.a = alpha;
+                c.a = Mathf.Lerp(0f, 1f, t);
                 this.fadeImage.color = c;
                 yield return null;
             }
@@ -103,8 +100,7 @@ namespace Dalsatix
             while (t < 1f)
             {
                 t += Time.unscaledDeltaTime / secs;
-                var alpha = Mathf.Lerp(1f, 0f, t);
-                c.a = alpha;
+                c.a = Mathf.Lerp(1f, 0f, t);
                 this.fadeImage.color = c;
                 yield return null;
             }
