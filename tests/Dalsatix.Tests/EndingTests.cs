@@ -1,5 +1,5 @@
 /*
- * Job 10: the ending, played through the start's scene and typed input.
+ * The ending, played through the start's scene and typed input.
  */
 using UnityEngine;
 using Xunit;

@@ -1,5 +1,5 @@
 /*
- * Job 6: the entrance, played through the start's scene and typed input.
+ * The entrance, played through the start's scene and typed input.
  */
 using Xunit;
 

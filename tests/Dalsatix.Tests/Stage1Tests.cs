@@ -1,5 +1,5 @@
 /*
- * Jobs 7, 11 and 12: stage 1, death and the game-over scene, and pause, played through the
+ * Stage 1, death and the game-over scene, and pause, played through the
  * start's scenes and typed input; then the rules they rest on: gaze lock-on, when the player is
  * hit, and when the next wave of statues starts.
  */

@@ -1,5 +1,5 @@
 /*
- * Jobs 8 and 9: stage 2 (gargoyles) and stage 3 (the giant), played through the start's scenes
+ * Stage 2 (gargoyles) and stage 3 (the giant), played through the start's scenes
  * and typed input, then the rules they rest on: one gargoyle attacks at a time, one with no other
  * free node keeps its own, the giant drops one rock per destroyed target plus one and only where
  * its path allows, and it walks on after damage only while the game is playing.

@@ -1,5 +1,5 @@
 /*
- * Jobs 1 to 5: the title, display mode, stage select, licence screen and countdown, played through
+ * The title, display mode, stage select, licence screen and countdown, played through
  * the start's scenes and typed input.
  */
 using System.Linq;
